@@ -19,6 +19,9 @@ namespace QuadaNex {
 		}
 
 		void OnClick () {
+			if (canPlay && GameController._hapticIsEnabled) {
+				Handheld.Vibrate ();
+			}
 		}
 	}
 }

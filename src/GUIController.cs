@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using QuadaNex.Ketchapp;
 using I2.Loc;
 using Sirenix.OdinInspector;
 using UnityEngine;

@@ -265,6 +265,12 @@ namespace QuadaNex {
 		}
 
 		public void ReplaceNewSkinButton () {
+			// A reward that makes a skin affordable gives slot 0 to the new skin, as GameOver does.
+			if (MonoSingleton<MainSkinManager>.Instance.CheckNewSkinAvailable (false)) {
+				NewSkinAvailable = true;
+
+				PlaceButtonOnSlot (_bbSlots [0], _bbNewSkin);
+			}
 		}
 
 		public void ReplacePresentButtons () {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using I2.Loc;
-using SimpleEncryption;
 using Sirenix.OdinInspector;
 using UnityEngine;
 
@@ -212,7 +211,7 @@ namespace QuadaNex
         /// </summary>
         private string getFormattingOpenSkins(List<int> openLevels)
         {
-            string result = "1";
+            string result = openLevels[0].ToString();
             for (int i = 1; i < openLevels.Count; i++)
             {
                 result = string.Format("{0},{1}", result, openLevels[i]);

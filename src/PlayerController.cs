@@ -198,7 +198,7 @@ namespace QuadaNex
             _comboCircleTweenScale = _comboCircleTweenAlpha.GetComponent<TweenScale>();
             initDdistanceBetweenPlayerTube = _distanceBetweenPlayerTube;
 
-            _crystalCollectPool = PoolCollection.GetPool(PoolType.Crystal);
+            _crystalCollectPool = PoolCollection.GetPool(EPools.CrystalEffect);
 			
 			_bodyContainerTransform = _bodyTweenRotation.transform;
 
@@ -583,13 +583,13 @@ namespace QuadaNex
             scaler.tweenFactor = 0f;
             scaler.PlayForward();
 
-            StartCoroutine(CrysralCollectCoroutine(crystal));
+            StartCoroutine(CrysralCollectCoroutine(effect));
         }
 
-        private IEnumerator CrysralCollectCoroutine(Transform crystal)
+        private IEnumerator CrysralCollectCoroutine(Transform effect)
         {
             yield return new WaitForSeconds(1f);
-            _crystalCollectPool.FreeElement(crystal, true);
+            _crystalCollectPool.FreeElement(effect, true);
         }
 
         /// <summary>

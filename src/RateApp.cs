@@ -66,6 +66,7 @@ namespace QuadaNex
 
 		private void Start()
 		{
+			_spriteToggles = System.Array.ConvertAll(_starToggles, star => star.GetComponent<UISprite>());
 			StartCoroutine(Posinitialize());
 		}
 

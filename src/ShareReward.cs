@@ -56,7 +56,7 @@ namespace QuadaNex
 				if (reward)
 				{
 					_buttonPosition = _buttonTransform.position;
-					GUIGameOver.Instance.FreeSlot();
+					GUIGameOver.Instance.FreeSlot(0);
 					_fakeShareReward.SetActive(true);
 					SoundController.Instance.PlayClip(4);
 					// The 1.5 second delay leaves the fake reward visible before the crystals fly.

@@ -14,6 +14,7 @@ namespace QuadaNex {
 
 		int _totalSkins;
 		GameObject[] _skins;
+		[SerializeField] SkinManagerNGUI _skinManager;
 
 		void Start () {
 			_totalSkins = SavingData.GetData ("TotalCommonSkins");
@@ -22,7 +23,7 @@ namespace QuadaNex {
 			// coroutine fail.
 			_skins = new GameObject[_totalSkins];
 			for (int i = 0; i < _totalSkins; i++) {
-				Transform skin = transform;
+				Transform skin = Instantiate (_skinManager.GetSkinTexture (i));
 				skin.parent = transform;
 				skin.localScale = new Vector3 (0.45f, 0.45f, 0.45f);
 				skin.localPosition = Vector3.zero;

@@ -150,7 +150,7 @@ namespace QuadaNex
         
             _tubeGenerator = _splineComputer.GetComponent<TubeGenerator>();
 
-            _pointsPool = PoolCollection.GetPool(ObjectType.WorldPoint);
+            _pointsPool = PoolCollection.GetPool(EPools.WorldPoint);
             _points = new List<Transform>();
         
             if (_usePointsGenerator)
@@ -195,7 +195,7 @@ namespace QuadaNex
             CoinsManager.Instance.GameOver();
             RingsManager.Instance.GameOver();
 
-            GUIController.Instance.GameOver();
+            GUIController.Instance.GameOver(0.5f, false);
         }
 
         public void LevelComplet()
