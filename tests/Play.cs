@@ -1,8 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using QuadaNex.Example;
 using UnityEngine;
+using Object = UnityEngine.Object;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -22,13 +24,19 @@ namespace QuadaNex.Tests
         public Phone Phone { get; private set; }
 
         /// <summary>
-        /// Starts the game and waits until the preloader has gone, unless told not to.
+        /// Starts the game and waits until the preloader has gone, unless told not to. A player
+        /// who has done the tutorial on an earlier launch starts again without it.
         /// </summary>
-        public Play(bool toMenu = true)
+        public Play(bool toMenu = true, bool tutorialDone = false)
         {
             Host.Errors.Clear();
             Console.SetOut(_log);
-            Start(toMenu);
+            Start(toMenu && !tutorialDone);
+            if (tutorialDone)
+            {
+                SavingData.SetData("Tutorial", 0);
+                Start(toMenu);
+            }
         }
 
         public void Start(bool toMenu = true)
@@ -71,26 +79,36 @@ namespace QuadaNex.Tests
         /// Keeps a finger on the ring and follows the target (the tube's middle by default) for
         /// the given time, as a player watching the screen.
         /// </summary>
-        public void Steer(float seconds, Func<float> target = null)
+        public void Steer(float seconds, Func<float> target = null, Func<bool> until = null)
         {
-            target ??= () => GameObject.Find("TubeCenter").transform.position.x;
-            for (int frame = (int)(seconds * 60); frame > 0 && State == EGameState.Game; frame--)
+            target ??= TubeCenter;
+            for (int left = (int)(seconds * 60); left > 0 && State == EGameState.Game; left--)
             {
                 Phone.Drag((target() - PlayerController.Instance.BodyXPosition) * 0.5f, 0f, false);
                 Wait(1f / 60f);
+                if (until != null && until()) break;
             }
             Phone.Lift();
         }
 
         /// <summary>
-        /// The x of the nearest ring ahead, or else of the tube's middle.
+        /// Lets the ring leave the tube and says no to a continue, if one is offered: the
+        /// game-over screen shows.
         /// </summary>
-        public static float NextRing()
+        public void EndRun()
         {
-            var ring = RingsManager.Instance.GetFirstRing();
-            return ring != null && ring.position.z - PlayerController.Instance.transform.position.z < 12f
-                ? ring.position.x : GameObject.Find("TubeCenter").transform.position.x;
+            Steer(3f, () => TubeCenter() + 1f);
+            Wait(1f);
+            if (Seen("ContinueCloseButton")) Click("ContinueCloseButton");
+            Wait(1f);
         }
+
+        public static float TubeCenter() => GameObject.Find("TubeCenter").transform.position.x;
+
+        /// <summary>
+        /// Every object of that name.
+        /// </summary>
+        public static GameObject[] All(string name) => Object.FindObjectsOfType<Transform>().Where(t => t.name == name).Select(t => t.gameObject).ToArray();
 
         public void Dispose()
         {
@@ -103,6 +121,17 @@ namespace QuadaNex.Tests
             {
                 Directory.Delete(Data, true);
             }
+        }
+    }
+
+    /// <summary>
+    /// Sets an inspector value, as a designer would in the scene.
+    /// </summary>
+    public static class Inspector
+    {
+        public static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }
     }
 }

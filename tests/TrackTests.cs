@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Dreamteck.Splines;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace QuadaNex.Tests
+{
+    /// <summary>
+    /// What the track holds: rings (job 3), crystals (job 4), the ghost (job 5) and the
+    /// tutorial before the first ring (job 6).
+    /// </summary>
+    public class TrackTests
+    {
+        /// <summary>
+        /// The score of each ring taken: a frame's score jump, less the distance point.
+        /// </summary>
+        private static Func<bool> RingScores(List<int> scores, int count)
+        {
+            int last = GUIController.Instance.Scores;
+            return () =>
+            {
+                int jump = GUIController.Instance.Scores - last;
+                last = GUIController.Instance.Scores;
+                if (jump >= 5 && jump < 1000) scores.Add(jump - jump % 5);
+                return scores.Count >= count;
+            };
+        }
+
+        private static Transform NextRing() => RingsManager.Instance.GetFirstRing();
+
+        [Fact]
+        public void RingsInACombo_ScoreMoreAndGrowTheRing_UntilOneBreaks()
+        {
+            using var play = new Play(tutorialDone: true);
+            play.StartRun();
+            var scores = new List<int>();
+            play.Steer(30f, until: RingScores(scores, 2));
+            Assert.Equal(new[] { 5, 10 }, scores);
+            play.Steer(0.3f);
+            Assert.True(GameObject.Find("Body").transform.localScale.x > 1f);
+            Assert.True(NextRing().localScale.x > 0.96f, "the rings ahead grow with the player's ring");
+
+            // The rim of the next ring, on the tube's side of it, breaks the combo.
+            play.Log();
+            play.Steer(30f, () =>
+            {
+                var ring = NextRing();
+                float center = Play.TubeCenter();
+                if (ring == null || ring.position.z - PlayerController.Instance.transform.position.z > 4f) return center;
+                return ring.position.x + (center >= ring.position.x ? 0.4f : -0.4f);
+            }, () => play.Log().Contains("Sounds 1"));
+            play.Steer(0.3f);
+            Assert.Equal(1f, GameObject.Find("Body").transform.localScale.x, 3);
+            scores.Clear();
+            play.Steer(30f, until: RingScores(scores, 1));
+            Assert.Equal(EGameState.Game, play.State);
+            Assert.Equal(new[] { 5 }, scores);
+        }
+
+        [Fact]
+        public void ComboScoresStopGrowingAtTheCap()
+        {
+            using var play = new Play(tutorialDone: true);
+            play.StartRun();
+            var scores = new List<int>();
+            play.Steer(60f, until: RingScores(scores, 12));
+            Assert.Equal(new[] { 5, 10, 15, 20, 25, 30, 35, 40, 45, 50, 50, 50 }, scores);
+        }
+
+        [Fact]
+        public void RingChainsArePlacedOnTrackPointsApart_AndNoCrystalSharesTheirPoint()
+        {
+            using var play = new Play(tutorialDone: true);
+            var points = Object.FindObjectOfType<SplineComputer>().GetPoints().Select(p => p.position.z).ToList();
+            var rings = Play.All("Ring(Clone)").Select(r => points.IndexOf(r.transform.position.z)).OrderBy(i => i).ToArray();
+            Assert.True(rings.Length >= 2);
+            Assert.DoesNotContain(-1, rings);
+            for (int i = 1; i < rings.Length; i++)
+            {
+                int gap = rings[i] - rings[i - 1];
+                Assert.True(gap == 2 || gap >= 5, $"rings at points {string.Join(",", rings)}");
+            }
+            var crystals = Play.All("Crystal(Clone)").Select(c => c.transform.position.z).ToArray();
+            Assert.NotEmpty(crystals);
+            Assert.DoesNotContain(crystals, z => rings.Any(i => points[i] == z));
+        }
+
+        /// <summary>
+        /// Aims at the nearest crystal ahead, as far as the tube lets it.
+        /// </summary>
+        private static float NextCrystal()
+        {
+            float z = PlayerController.Instance.transform.position.z, center = Play.TubeCenter();
+            var crystal = Play.All("Crystal(Clone)").Where(c => c.activeInHierarchy && c.transform.position.z > z && c.transform.position.z < z + 3f)
+                .OrderBy(c => c.transform.position.z).FirstOrDefault();
+            return crystal == null ? center : Mathf.Clamp(crystal.transform.position.x, center - 0.5f, center + 0.5f);
+        }
+
+        [Fact]
+        public void ACrystalTakenAddsASavedCoin_AndItsEffectGoesBackToItsPool()
+        {
+            using var play = new Play(tutorialDone: true);
+            play.StartRun();
+            play.Steer(40f, NextCrystal, () => SavingData.GetData("Coins") == 1);
+            Assert.Equal("1", GameObject.Find("CoinsLabel").GetComponent<UILabel>().text);
+            var effect = Play.All("CrystalEffect(Clone)").Single();
+
+            play.Steer(1.1f);
+            Assert.False(effect.activeSelf);
+            play.Steer(40f, NextCrystal, () => SavingData.GetData("Coins") == 2);
+            Assert.Equal(effect, Play.All("CrystalEffect(Clone)").Single());
+
+            // The next run's track has its crystals again.
+            play.EndRun();
+            play.Click("GameOverCloseButton");
+            play.Wait(1f);
+            Assert.Contains(Play.All("Crystal(Clone)"), c => c.activeInHierarchy);
+        }
+
+        [Fact]
+        public void TheGhostAppearsAhead_AndPassingItGives1000()
+        {
+            using var play = new Play(tutorialDone: true);
+            Inspector.Set(PlayerController.Instance, "_probabilitySpawnGhos", 1f);
+            // Leaving the levels list loads the endless level again, and with it the ghost's roll.
+            play.Click("LevelsButton");
+            play.Wait(0.5f);
+            play.Click("LevelsCloseButton");
+            play.Wait(0.5f);
+            play.StartRun();
+
+            var ghost = GameObject.Find("Ghost").transform;
+            play.Steer(30f, until: () => ghost.position.z < 1000f);
+            Assert.True(ghost.position.z > PlayerController.Instance.transform.position.z + 5f);
+            int before = GUIController.Instance.Scores;
+            play.Steer(10f, until: () => ghost.position.z == 1000f);
+            Assert.True(GUIController.Instance.Scores - before >= 1000);
+        }
+
+        [Fact]
+        public void TheFirstRunStopsBeforeTheFirstRing_UntilTheRingIsTaken_Once()
+        {
+            using var play = new Play();
+            play.StartRun();
+            play.Steer(30f);
+            Assert.Equal(EGameState.Tutorial, play.State);
+            Assert.True(Vector3.Distance(PlayerController.Instance.transform.position, NextRing().position) < 10f);
+            play.Wait(0.5f);
+            Assert.True(Play.Seen("TutorialHint"));
+
+            Assert.Null(play.Phone.Drag(0f));
+            Assert.Equal(EGameState.Game, play.State);
+            var scores = new List<int>();
+            play.Steer(5f, until: RingScores(scores, 1));
+            play.Wait(0.5f);
+            Assert.False(Play.Seen("TutorialHint"));
+            Assert.Equal(0, SavingData.GetData("Tutorial"));
+
+            play.Start();
+            play.StartRun();
+            scores.Clear();
+            play.Steer(30f, until: RingScores(scores, 1));
+            Assert.Single(scores);
+        }
+    }
+}
