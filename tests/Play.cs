@@ -115,7 +115,7 @@ namespace QuadaNex.Tests
             Console.SetOut(_console);
             try
             {
-                Assert.Empty(Host.Errors);
+                Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));
             }
             finally
             {
