@@ -1,0 +1,117 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace QuadaNex.Tests
+{
+    /// <summary>
+    /// Job 10, the special levels: the list, a level played to its end, its reward and its mark.
+    /// </summary>
+    public class LevelTests
+    {
+        private static float Check(string level) => GameObject.Find(level).transform.GetChild(1).GetComponent<UISprite>().alpha;
+
+        private static void PlayLevel(Play play, string level)
+        {
+            if (Play.Seen("LevelsButton")) play.Click("LevelsButton");
+            play.Wait(0.5f);
+            play.Click(level);
+            play.Wait(0.5f);
+            play.Click("PlayLevelButton");
+            play.Wait(0.5f);
+            Assert.Null(play.Phone.Drag(0f));
+        }
+
+        [Fact]
+        public void ALevelPlayedToItsEndPaysItsReward_AndOnlyItIsMarked()
+        {
+            using var play = new Play(tutorialDone: true);
+            play.Click("LevelsButton");
+            play.Wait(0.5f);
+            Assert.Equal(20, Enumerable.Range(1, 4).Sum(type => GameObject.Find("LevelsCloseButton").transform.parent.GetChild(type - 1).childCount));
+            Assert.Equal(0f, Check("Level_2_02"));
+            play.Click("Level_2_02");
+            play.Wait(0.5f);
+            Assert.Equal("Level 3", GameObject.Find("LevelCaption").GetComponent<UILabel>().text);
+            Assert.Equal("Break no ring", GameObject.Find("LevelDescriptionText").GetComponent<UILabel>().text);
+            play.Click("PlayLevelButton");
+            play.Wait(0.5f);
+            Assert.Null(play.Phone.Drag(0f));
+
+            // The special pause screen.
+            play.Steer(1f);
+            play.Run("pause");
+            play.Run("resume");
+            play.Wait(0.5f);
+            play.Click("PauseSpecialContinueButton");
+            play.Wait(0.5f);
+            Assert.Null(play.Phone.Drag(0f));
+
+            play.Steer(60f);
+            Assert.Equal(EGameState.GameOver, play.State);
+            int coins = SavingData.GetData("Coins");
+            play.Wait(1f);
+            Assert.True(Play.Seen("Cup"));
+            play.Wait(8f);
+            Assert.Equal(coins + 70, SavingData.GetData("Coins"));
+            Assert.Equal(1, SavingData.GetData("OpenLevelsTotal"));
+            Assert.Equal("0,0,1,0,0", SavingData.GetStringData("OpenLevels2", ""));
+            Assert.True(Play.Seen("LevelsCloseButton"));
+            Assert.Equal(1f, Check("Level_2_02"));
+
+            play.Start();
+            play.Click("LevelsButton");
+            play.Wait(0.5f);
+            Assert.Equal(0f, Check("Level_2_00"));
+            Assert.Equal(1f, Check("Level_2_02"));
+            play.Click("LevelsCloseButton");
+            play.Wait(0.5f);
+            play.Click("ShopButton");
+            play.Wait(1.5f);
+            play.Click("ToggleSkins2");
+            play.Wait(2f);
+            Assert.True(Play.Seen("SkinUnlockLevels"), "one completed level opens the first level skin");
+            play.Run("swipe 2");
+            play.Wait(0.5f);
+            Assert.Equal("1/3 levels completed", GameObject.Find("LevelsCounterLabel").GetComponent<UILabel>().text);
+            Assert.True(Play.Seen("LevelsCounterLabel"));
+        }
+
+        [Fact]
+        public void ACompletedLevelPaysNothingTheSecondTime()
+        {
+            using var play = new Play(tutorialDone: true);
+            PlayLevel(play, "Level_4_00");
+            play.Steer(60f);
+            int coins = SavingData.GetData("Coins");
+            play.Wait(9f);
+            Assert.Equal(coins + 50, SavingData.GetData("Coins"));
+
+            PlayLevel(play, "Level_4_00");
+            play.Steer(60f);
+            coins = SavingData.GetData("Coins");
+            play.Wait(9f);
+            Assert.Equal(coins, SavingData.GetData("Coins"));
+            Assert.Equal(1, SavingData.GetData("OpenLevelsTotal"));
+            Assert.True(Play.Seen("LevelsCloseButton"));
+        }
+
+        [Fact]
+        public void OnACrystalLevelTakingACrystalEndsTheRun()
+        {
+            using var play = new Play(tutorialDone: true);
+            PlayLevel(play, "Level_1_00");
+            play.Steer(30f, () =>
+            {
+                float z = PlayerController.Instance.transform.position.z, center = Play.TubeCenter();
+                var crystal = Play.All("Crystal(Clone)").Where(c => c.transform.position.z > z && c.transform.position.z < z + 3f).FirstOrDefault();
+                return crystal == null ? center : Mathf.Clamp(crystal.transform.position.x, center - 0.5f, center + 0.5f);
+            });
+            Assert.Equal(EGameState.GameOver, play.State);
+            Assert.Equal(0, SavingData.GetData("Coins"));
+            play.Wait(2f);
+            Assert.True(Play.Seen("LevelsCloseButton"));
+            Assert.Equal(0f, Check("Level_1_00"));
+        }
+    }
+}
