@@ -27,10 +27,12 @@ namespace QuadaNex.Tests
         /// Starts the game and waits until the preloader has gone, unless told not to. A player
         /// who has done the tutorial on an earlier launch starts again without it.
         /// </summary>
-        public Play(bool toMenu = true, bool tutorialDone = false)
+        public Play(bool toMenu = true, bool tutorialDone = false, int width = 1080, int height = 1920)
         {
             Host.Errors.Clear();
             Console.SetOut(_log);
+            _width = width;
+            _height = height;
             Start(toMenu && !tutorialDone);
             if (tutorialDone)
             {
@@ -39,9 +41,12 @@ namespace QuadaNex.Tests
             }
         }
 
+        private readonly int _width;
+        private readonly int _height;
+
         public void Start(bool toMenu = true)
         {
-            Phone = new Phone(Data);
+            Phone = new Phone(Data, _width, _height);
             if (toMenu) Wait(6f);
         }
 
@@ -101,6 +106,27 @@ namespace QuadaNex.Tests
             Wait(1f);
             if (Seen("ContinueCloseButton")) Click("ContinueCloseButton");
             Wait(1f);
+        }
+
+        /// <summary>
+        /// The name of each skin of a shop list, in its order, and the one in the middle.
+        /// </summary>
+        public static (string[] skins, string middle) ShopList()
+        {
+            var list = MainSkinManager.Instance.GetCurrentSkinManager().GetComponentsInChildren<UICenterOnChild>()[0];
+            var skins = Enumerable.Range(0, list.transform.childCount).Select(i => list.transform.GetChild(i).name).ToArray();
+            return (skins, list.centeredObject?.name);
+        }
+
+        /// <summary>
+        /// Swipes the open shop list until the given skin stands in the middle.
+        /// </summary>
+        public void SwipeTo(int skin)
+        {
+            var (skins, middle) = ShopList();
+            Assert.Null(Run($"swipe {skin - Array.IndexOf(skins, middle)}"));
+            Wait(0.5f);
+            Assert.Equal(skin.ToString("00"), ShopList().middle);
         }
 
         public static float TubeCenter() => GameObject.Find("TubeCenter").transform.position.x;
