@@ -94,5 +94,19 @@ namespace QuadaNex.Tests
             Assert.Equal("0", GameObject.Find("CoinsLabel").GetComponent<UILabel>().text);
             Assert.Equal(EGameState.Menu, play.State);
         }
+
+        [Fact]
+        public void APoolHandsOutAFreedElementAgain_AndASecondFreeDoesNothing()
+        {
+            using var play = new Play(false);
+            var pool = PoolCollection.GetPool(EPools.Ring);
+            var first = pool.GetElement()._transform;
+            pool.FreeElement(first, true);
+            Assert.False(first.gameObject.activeSelf);
+            pool.FreeElement(first, true);
+            Assert.Same(first, pool.GetElement()._transform);
+            Assert.True(first.gameObject.activeSelf);
+            Assert.NotSame(first, pool.GetElement()._transform);
+        }
     }
 }
