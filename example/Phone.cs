@@ -128,7 +128,7 @@ namespace QuadaNex.Example
         public string Swipe(int skins)
         {
             var manager = MainSkinManager.Instance.GetCurrentSkinManager();
-            if (GameController.Instance.GameState != EGameState.Shop || !IsVisible(manager.gameObject)) return "No skin list on the screen";
+            if (!IsVisible(manager.gameObject)) return "No skin list on the screen";
             var view = manager.GetComponentsInChildren<UIScrollView>()[0];
             var list = manager.GetComponentsInChildren<UICenterOnChild>()[0];
             var items = Enumerable.Range(0, list.transform.childCount).Select(list.transform.GetChild).ToList();

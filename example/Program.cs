@@ -30,8 +30,15 @@ namespace QuadaNex.Example
             while ((line = Console.ReadLine()) != null && line.Trim() != "quit")
             {
                 if (Console.IsInputRedirected) Console.WriteLine("> " + line);
-                var said = phone.Run(line);
-                if (!string.IsNullOrEmpty(said)) Console.WriteLine(said);
+                try
+                {
+                    var said = phone.Run(line);
+                    if (!string.IsNullOrEmpty(said)) Console.WriteLine(said);
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine($"That cannot be done now: {e.Message}");
+                }
             }
         }
     }

@@ -16,7 +16,6 @@ namespace Dreamteck.Splines
     public class SplineResult
     {
         public Vector3 position;
-        public double percent;
     }
 
     public class SplineComputer : MonoBehaviour
@@ -33,13 +32,13 @@ namespace Dreamteck.Splines
 
         public int iterations => (_points.Length - 1) * 10 + 1;
 
-        public int rebuilds { get; private set; }
-
         public SplinePoint[] GetPoints() => (SplinePoint[])_points.Clone();
 
         public void SetPoints(SplinePoint[] points) => _points = (SplinePoint[])points.Clone();
 
-        public void Rebuild() => rebuilds++;
+        public void Rebuild()
+        {
+        }
 
         /// <summary>
         /// Fills the results with points spread evenly between the two percents.
@@ -51,7 +50,7 @@ namespace Dreamteck.Splines
                 double percent = results.Length > 1 ? from + (to - from) * i / (results.Length - 1) : from;
                 double at = percent * (_points.Length - 1);
                 int k = System.Math.Min((int)at, _points.Length - 2);
-                results[i] = new SplineResult { percent = percent, position = Point(k) + (Point(k + 1) - Point(k)) * (float)(at - k) };
+                results[i] = new SplineResult { position = Point(k) + (Point(k + 1) - Point(k)) * (float)(at - k) };
             }
         }
 

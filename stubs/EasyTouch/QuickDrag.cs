@@ -15,8 +15,6 @@ namespace HedgehogTeam.EasyTouch
         /// </summary>
         public event Action onDragStart;
 
-        public bool isOnDrag => _dragging;
-
         /// <summary>
         /// The finger on the object moves by dx; a new touch starts the drag first.
         /// </summary>

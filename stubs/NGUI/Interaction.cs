@@ -138,7 +138,6 @@ public class UIGrid : MonoBehaviour
 public class UIWrapContent : MonoBehaviour
 {
     public int itemSize = 100;
-    public int minIndex;
     public int maxIndex;
 
     public void SortAlphabetically()

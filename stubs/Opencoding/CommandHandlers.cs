@@ -27,8 +27,6 @@ namespace Opencoding.CommandHandlerSystem
             }
         }
 
-        public static bool IsCommand(string name) => commands.ContainsKey(name);
-
         /// <summary>
         /// Runs a typed line. An unknown command or a bad argument is said, not thrown.
         /// </summary>
@@ -48,7 +46,14 @@ namespace Opencoding.CommandHandlerSystem
             {
                 return usage;
             }
-            method.Invoke(null, args);
+            try
+            {
+                method.Invoke(null, args);
+            }
+            catch (TargetInvocationException e)
+            {
+                UnityEngine.Host.LogError($"the command {method.Name}", e.InnerException);
+            }
             return $"{method.Name}: {method.GetCustomAttribute<CommandHandlerAttribute>().Description}";
         }
     }

@@ -24,19 +24,9 @@ namespace Services
             _ => VideoAnswer.Watched
         };
 
-        public static bool BannerShown { get; private set; }
+        public static void ShowBanner() => Debug.Log("Ads: banner shown");
 
-        public static void ShowBanner()
-        {
-            BannerShown = true;
-            Debug.Log("Ads: banner shown");
-        }
-
-        public static void HideBanner()
-        {
-            BannerShown = false;
-            Debug.Log("Ads: banner hidden");
-        }
+        public static void HideBanner() => Debug.Log("Ads: banner hidden");
 
         public static void ShowInterstitial() => Debug.Log("Ads: interstitial shown");
 

@@ -103,27 +103,25 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A particle system: playing or not, and the scale of its emitter shape.
+    /// A particle system: nothing is drawn; it keeps the scale of its emitter shape.
     /// </summary>
     public class ParticleSystem : Component
     {
         [SerializeField] internal Vector3 shapeScale = Vector3.one;
 
-        public bool isPlaying { get; private set; }
-
-        public int particleCount { get; private set; }
-
         public ShapeModule shape => new ShapeModule(this);
 
         public void Play()
         {
-            isPlaying = true;
-            particleCount++;
         }
 
-        public void Stop() => isPlaying = false;
+        public void Stop()
+        {
+        }
 
-        public void Clear() => particleCount = 0;
+        public void Clear()
+        {
+        }
 
         /// <summary>
         /// A view of the system's emitter shape; setting it changes the system.
