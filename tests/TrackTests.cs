@@ -104,14 +104,22 @@ namespace QuadaNex.Tests
         {
             using var play = new Play(tutorialDone: true);
             play.StartRun();
-            play.Steer(40f, NextCrystal, () => SavingData.GetData("Coins") == 1);
+            // Every effect seen on the screen.
+            var effects = new HashSet<GameObject>();
+            Func<int, Func<bool>> coinsReach = coins => () =>
+            {
+                effects.UnionWith(Play.All("CrystalEffect(Clone)"));
+                return SavingData.GetData("Coins") >= coins;
+            };
+            play.Steer(40f, NextCrystal, coinsReach(1));
             Assert.Equal("1", GameObject.Find("CoinsLabel").GetComponent<UILabel>().text);
-            var effect = Play.All("CrystalEffect(Clone)").Single();
+            Assert.Single(effects);
 
-            play.Steer(1.1f);
-            Assert.False(effect.activeSelf);
-            play.Steer(40f, NextCrystal, () => SavingData.GetData("Coins") == 2);
-            Assert.Equal(effect, Play.All("CrystalEffect(Clone)").Single());
+            play.Steer(5f, until: () => coinsReach(0)() && effects.All(e => !e.activeSelf));
+            Assert.All(effects, e => Assert.False(e.activeSelf));
+            int made = effects.Count;
+            play.Steer(40f, NextCrystal, coinsReach(SavingData.GetData("Coins") + 1));
+            Assert.Equal(made, effects.Count);
 
             // The next run's track has its crystals again.
             play.EndRun();

@@ -260,6 +260,14 @@ namespace UnityEngine
         /// </summary>
         public void SetParent(Transform newParent)
         {
+            for (var t = newParent; t != null; t = t._parent)
+            {
+                if (t == this)
+                {
+                    Host.LogError($"'{name}' cannot become a child of itself");
+                    return;
+                }
+            }
             var world = position;
             bool was = gameObject.activeInHierarchy;
             _parent?.children.Remove(this);
