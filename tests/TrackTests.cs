@@ -74,18 +74,26 @@ namespace QuadaNex.Tests
         public void RingChainsArePlacedOnTrackPointsApart_AndNoCrystalSharesTheirPoint()
         {
             using var play = new Play(tutorialDone: true);
-            var points = Object.FindObjectOfType<SplineComputer>().GetPoints().Select(p => p.position.z).ToList();
-            var rings = Play.All("Ring(Clone)").Select(r => points.IndexOf(r.transform.position.z)).OrderBy(i => i).ToArray();
-            Assert.True(rings.Length >= 2);
-            Assert.DoesNotContain(-1, rings);
-            for (int i = 1; i < rings.Length; i++)
+            var gaps = new List<int>();
+            // Each visit to the levels list builds a new track for the endless level.
+            for (int visit = 0; visit < 30 && !(gaps.Contains(2) && gaps.Any(gap => gap >= 5)); visit++)
             {
-                int gap = rings[i] - rings[i - 1];
-                Assert.True(gap == 2 || gap >= 5, $"rings at points {string.Join(",", rings)}");
+                var points = Object.FindObjectOfType<SplineComputer>().GetPoints().Select(p => p.position.z).ToList();
+                var rings = Play.All("Ring(Clone)").Select(r => points.IndexOf(r.transform.position.z)).OrderBy(i => i).ToArray();
+                Assert.DoesNotContain(-1, rings);
+                gaps.AddRange(rings.Skip(1).Select((ring, i) => ring - rings[i]));
+                Assert.All(gaps, gap => Assert.True(gap == 2 || gap >= 5, $"ring gaps {string.Join(",", gaps)}"));
+                var crystals = Play.All("Crystal(Clone)").Select(c => c.transform.position.z).ToArray();
+                Assert.NotEmpty(crystals);
+                Assert.DoesNotContain(crystals, z => rings.Any(i => points[i] == z));
+
+                play.Click("LevelsButton");
+                play.Wait(0.5f);
+                play.Click("LevelsCloseButton");
+                play.Wait(0.5f);
             }
-            var crystals = Play.All("Crystal(Clone)").Select(c => c.transform.position.z).ToArray();
-            Assert.NotEmpty(crystals);
-            Assert.DoesNotContain(crystals, z => rings.Any(i => points[i] == z));
+            Assert.Contains(2, gaps);
+            Assert.Contains(gaps, gap => gap >= 5);
         }
 
         /// <summary>
