@@ -35,7 +35,7 @@ namespace QuadaNex
         public static void SetString(string key, string value)
         {
             using var aes = Aes.Create();
-            aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(_privateKey));
+            aes.Key = Key();
             var cipher = aes.EncryptCbc(Encoding.UTF8.GetBytes(value), aes.IV);
             var data = new byte[aes.IV.Length + cipher.Length];
             aes.IV.CopyTo(data, 0);
@@ -55,13 +55,18 @@ namespace QuadaNex
             {
                 var data = Convert.FromBase64String(parts[0]);
                 using var aes = Aes.Create();
-                aes.Key = SHA256.HashData(Encoding.UTF8.GetBytes(_privateKey));
+                aes.Key = Key();
                 return Encoding.UTF8.GetString(aes.DecryptCbc(data.AsSpan(16), data.AsSpan(0, 16)));
             }
             catch (Exception e) when (e is FormatException || e is CryptographicException || e is ArgumentException)
             {
                 return null;
             }
+        }
+
+        private static byte[] Key()
+        {
+            return SHA256.HashData(Encoding.UTF8.GetBytes(_privateKey));
         }
 
         /// <summary>

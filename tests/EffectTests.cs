@@ -55,11 +55,9 @@ namespace QuadaNex.Tests
         {
             using var play = new Play(tutorialDone: true);
             play.Log();
-            play.Click("ShopButton");
-            play.Wait(0.3f);
+            play.Click("ShopButton", 0.3f);
             Assert.Contains("Sound: Sounds 8", play.Log());
-            play.Click("ShopCloseButton");
-            play.Wait(1.5f);
+            play.Click("ShopCloseButton", 1.5f);
 
             // The crown blinks for two seconds once the run holds the record.
             play.StartRun();

@@ -13,12 +13,10 @@ namespace QuadaNex.Tests
 
         private static void PlayLevel(Play play, string level)
         {
-            if (Play.Seen("LevelsButton")) play.Click("LevelsButton");
-            play.Wait(0.5f);
+            if (Play.Seen("LevelsButton")) play.Click("LevelsButton", 0.5f);
             play.Click(level);
             play.Wait(0.5f);
-            play.Click("PlayLevelButton");
-            play.Wait(0.5f);
+            play.Click("PlayLevelButton", 0.5f);
             Assert.Null(play.Phone.Drag(0f));
         }
 
@@ -26,16 +24,13 @@ namespace QuadaNex.Tests
         public void ALevelPlayedToItsEndPaysItsReward_AndOnlyItIsMarked()
         {
             using var play = new Play(tutorialDone: true);
-            play.Click("LevelsButton");
-            play.Wait(0.5f);
+            play.Click("LevelsButton", 0.5f);
             Assert.Equal(20, Enumerable.Range(1, 4).Sum(type => GameObject.Find("LevelsCloseButton").transform.parent.GetChild(type - 1).childCount));
             Assert.Equal(0f, Check("Level_2_02"));
-            play.Click("Level_2_02");
-            play.Wait(0.5f);
+            play.Click("Level_2_02", 0.5f);
             Assert.Equal("Level 3", GameObject.Find("LevelCaption").GetComponent<UILabel>().text);
             Assert.Equal("Break no ring", GameObject.Find("LevelDescriptionText").GetComponent<UILabel>().text);
-            play.Click("PlayLevelButton");
-            play.Wait(0.5f);
+            play.Click("PlayLevelButton", 0.5f);
             Assert.Null(play.Phone.Drag(0f));
 
             // The special pause screen.
@@ -43,8 +38,7 @@ namespace QuadaNex.Tests
             play.Run("pause");
             play.Run("resume");
             play.Wait(0.5f);
-            play.Click("PauseSpecialContinueButton");
-            play.Wait(0.5f);
+            play.Click("PauseSpecialContinueButton", 0.5f);
             Assert.Null(play.Phone.Drag(0f));
 
             play.Steer(60f);
@@ -60,16 +54,12 @@ namespace QuadaNex.Tests
             Assert.Equal(1f, Check("Level_2_02"));
 
             play.Start();
-            play.Click("LevelsButton");
-            play.Wait(0.5f);
+            play.Click("LevelsButton", 0.5f);
             Assert.Equal(0f, Check("Level_2_00"));
             Assert.Equal(1f, Check("Level_2_02"));
-            play.Click("LevelsCloseButton");
-            play.Wait(0.5f);
-            play.Click("ShopButton");
-            play.Wait(1.5f);
-            play.Click("ToggleSkins2");
-            play.Wait(2f);
+            play.Click("LevelsCloseButton", 0.5f);
+            play.Click("ShopButton", 1.5f);
+            play.Click("ToggleSkins2", 2f);
             Assert.True(Play.Seen("SkinUnlockLevels"), "one completed level opens the first level skin");
             play.Run("swipe 2");
             play.Wait(0.5f);
@@ -101,12 +91,7 @@ namespace QuadaNex.Tests
         {
             using var play = new Play(tutorialDone: true);
             PlayLevel(play, "Level_1_00");
-            play.Steer(30f, () =>
-            {
-                float z = PlayerController.Instance.transform.position.z, center = Play.TubeCenter();
-                var crystal = Play.All("Crystal(Clone)").Where(c => c.transform.position.z > z && c.transform.position.z < z + 3f).FirstOrDefault();
-                return crystal == null ? center : Mathf.Clamp(crystal.transform.position.x, center - 0.5f, center + 0.5f);
-            });
+            play.Steer(30f, Play.NextCrystal);
             Assert.Equal(EGameState.GameOver, play.State);
             Assert.Equal(0, SavingData.GetData("Coins"));
             play.Wait(2f);

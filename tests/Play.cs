@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using QuadaNex.Example;
 using UnityEngine;
 using Object = UnityEngine.Object;
@@ -64,7 +63,14 @@ namespace QuadaNex.Tests
 
         public void Wait(float seconds) => Phone.Wait(seconds);
 
-        public void Click(string name) => Assert.Null(Phone.Click(name));
+        /// <summary>
+        /// Taps what the player sees, then waits as long as asked.
+        /// </summary>
+        public void Click(string name, float wait = 0f)
+        {
+            Assert.Null(Phone.Click(name));
+            Wait(wait);
+        }
 
         public EGameState State => GameController.Instance.GameState;
 
@@ -129,6 +135,17 @@ namespace QuadaNex.Tests
             Assert.Equal(skin.ToString("00"), ShopList().middle);
         }
 
+        /// <summary>
+        /// Aims at the nearest crystal ahead, as far as the tube lets it.
+        /// </summary>
+        public static float NextCrystal()
+        {
+            float z = PlayerController.Instance.transform.position.z, center = TubeCenter();
+            var crystal = All("Crystal(Clone)").Where(c => c.transform.position.z > z && c.transform.position.z < z + 3f)
+                .OrderBy(c => c.transform.position.z).FirstOrDefault();
+            return crystal == null ? center : Mathf.Clamp(crystal.transform.position.x, center - 0.5f, center + 0.5f);
+        }
+
         public static float TubeCenter() => GameObject.Find("TubeCenter").transform.position.x;
 
         /// <summary>
@@ -147,17 +164,6 @@ namespace QuadaNex.Tests
             {
                 Directory.Delete(Data, true);
             }
-        }
-    }
-
-    /// <summary>
-    /// Sets an inspector value, as a designer would in the scene.
-    /// </summary>
-    public static class Inspector
-    {
-        public static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
         }
     }
 }

@@ -18,8 +18,7 @@ namespace QuadaNex.Tests
         {
             if (Play.Seen("GameOverCloseButton"))
             {
-                play.Click("GameOverCloseButton");
-                play.Wait(1f);
+                play.Click("GameOverCloseButton", 1f);
             }
             play.StartRun();
             play.EndRun();
@@ -33,8 +32,7 @@ namespace QuadaNex.Tests
             Round(play);
             Assert.Equal("", Slot(0));
             Assert.Equal("+50", Text("VideoRewardPrice"));
-            play.Click("VideoRewardBig");
-            play.Wait(2.5f);
+            play.Click("VideoRewardBig", 2.5f);
             Assert.Equal("+50", Text("CoinsCounter"));
             Assert.True(Play.Seen("CoinsCounter"));
             play.Wait(4f);
@@ -44,18 +42,15 @@ namespace QuadaNex.Tests
 
             Round(play);
             Assert.Equal("PresentBig", Slot(1));
-            play.Click("PresentBig");
-            play.Wait(1.5f);
+            play.Click("PresentBig", 1.5f);
             Assert.Equal(EGameState.Gift, play.State);
             play.Wait(5f);
             Assert.Equal(160, SavingData.GetData("Coins"));
             Assert.Equal("PresentVideoBig", Slot(1));
-            play.Click("GiftVideoButton");
-            play.Wait(6f);
+            play.Click("GiftVideoButton", 6f);
             Assert.Equal(200, SavingData.GetData("Coins"));
             Assert.Equal(30, SavingData.GetData("GiftReward"));
-            play.Click("GiftCloseButton");
-            play.Wait(0.5f);
+            play.Click("GiftCloseButton", 0.5f);
             Assert.Equal(EGameState.GameOver, play.State);
         }
 
@@ -64,18 +59,14 @@ namespace QuadaNex.Tests
         {
             using var play = new Play(tutorialDone: true);
             var pointer = GameObject.Find("SpinnerPointer").transform;
-            play.Click("ShopButton");
-            play.Wait(2f);
-            play.Click("ToggleSkins1");
-            play.Wait(1f);
-            play.Click("RareRewardButton");
-            play.Wait(1f);
+            play.Click("ShopButton", 2f);
+            play.Click("ToggleSkins1", 1f);
+            play.Click("RareRewardButton", 1f);
             Assert.Equal(EGameState.SpinnerMenu, play.State);
             var prices = Enumerable.Range(0, 12).Select(i => int.Parse(Text($"SectorPrice{i}"))).OrderBy(p => p);
             Assert.Equal(new[] { 10, 15, 20, 25, 30, 35, 40, 50, 60, 75, 100, 150 }, prices);
 
-            play.Click("SpinnerGetReward");
-            play.Wait(16f);
+            play.Click("SpinnerGetReward", 16f);
             int prize = int.Parse(Text("SpinnerPrize"));
             float z = pointer.rotation.eulerAngles.z;
             Assert.Equal(Text($"SectorPrice{11 - (int)z / 30}"), prize.ToString());
@@ -89,14 +80,12 @@ namespace QuadaNex.Tests
         public void AScreenPictureIsShared_AndSharingForARewardPays()
         {
             using var play = new Play(tutorialDone: true);
-            play.Click("ShareButton");
-            play.Wait(1.5f);
+            play.Click("ShareButton", 1.5f);
             Assert.True(Play.Seen("ShareCloseButton"));
             var picture = Path.Combine(play.Data, "share.png");
             Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(picture).Take(4));
             Assert.Contains("Share sheet: " + picture, play.Log());
-            play.Click("ShareCloseButton");
-            play.Wait(0.5f);
+            play.Click("ShareCloseButton", 0.5f);
             Assert.False(Play.Seen("ShareCloseButton"));
 
             // The first run's second game over offers a share for a reward.
@@ -106,13 +95,10 @@ namespace QuadaNex.Tests
             Round(play);
             Assert.Equal("ShareEarnBig", Slot(0));
             Assert.Equal("+40", Text("ShareEarnPrice"));
-            play.Click("ShareEarnBig");
-            play.Wait(0.5f);
-            play.Click("ShareRewardButton");
-            play.Wait(3.5f);
+            play.Click("ShareEarnBig", 0.5f);
+            play.Click("ShareRewardButton", 3.5f);
             Assert.Contains("Share sheet", play.Log());
-            play.Click("ShareRewardClose");
-            play.Wait(1f);
+            play.Click("ShareRewardClose", 1f);
             Assert.Equal("", Slot(0));
             play.Wait(5f);
             Assert.Equal(40, SavingData.GetData("Coins"));

@@ -28,8 +28,7 @@ namespace QuadaNex.Tests
             float z = PlayerController.Instance.transform.position.z;
             Assert.Equal("The touch lands on Pause", play.Phone.Drag(0f));
 
-            play.Click("PauseContinueButton");
-            play.Wait(0.5f);
+            play.Click("PauseContinueButton", 0.5f);
             Assert.Null(play.Phone.Drag(0f));
             Assert.Equal(EGameState.Game, play.State);
             Assert.True(GameObject.Find("Music").GetComponent<AudioSource>().isPlaying);
@@ -58,8 +57,7 @@ namespace QuadaNex.Tests
             Assert.Equal("3", GameObject.Find("ContinueCounter").GetComponent<UILabel>().text);
             int score = GUIController.Instance.Scores;
 
-            play.Click("ContinueVideoButton");
-            play.Wait(1.5f);
+            play.Click("ContinueVideoButton", 1.5f);
             Assert.Equal(EGameState.GameContinue, play.State);
             Assert.True(Play.Seen("HelpSlider"));
             Assert.Null(play.Phone.Drag(0f));
@@ -77,28 +75,23 @@ namespace QuadaNex.Tests
             try
             {
                 RunToContinue(play);
-                play.Click("ContinueCloseButton");
-                play.Wait(1f);
+                play.Click("ContinueCloseButton", 1f);
                 Assert.True(Play.Seen("GameOverCloseButton"));
-                play.Click("GameOverCloseButton");
-                play.Wait(1f);
+                play.Click("GameOverCloseButton", 1f);
 
                 AdNetwork.Video = VideoAnswer.Skipped;
                 RunToContinue(play);
-                play.Click("ContinueVideoButton");
-                play.Wait(0.5f);
+                play.Click("ContinueVideoButton", 0.5f);
                 Assert.True(Play.Seen("ContinueNoResult"));
                 play.Wait(3.5f);
                 Assert.True(Play.Seen("GameOverCloseButton"));
-                play.Click("GameOverCloseButton");
-                play.Wait(1f);
+                play.Click("GameOverCloseButton", 1f);
 
                 AdNetwork.Video = VideoAnswer.None;
                 RunToContinue(play);
                 Assert.False(Play.Seen("ContinueVideoButton"));
                 Assert.True(Play.Seen("GameOverCloseButton"));
-                play.Click("GameOverCloseButton");
-                play.Wait(1f);
+                play.Click("GameOverCloseButton", 1f);
 
                 AdNetwork.Video = VideoAnswer.Watched;
                 RunToContinue(play);
@@ -133,8 +126,7 @@ namespace QuadaNex.Tests
                 play.EndRun();
                 var log = play.Log();
                 rounds.Add((Slots(), log.Contains("Ads: interstitial shown"), KetchappPromo.SquareShown, log.Contains("Open URL: https://example.com/store/")));
-                play.Click("GameOverCloseButton");
-                play.Wait(1f);
+                play.Click("GameOverCloseButton", 1f);
             }
 
             Assert.Equal(new[] { "", "", "VideoRewardBig" }, rounds[0].slots);
@@ -154,19 +146,15 @@ namespace QuadaNex.Tests
         public void TheBackKeyClosesTheShopTheSpinnerAndTheGameOverScreen()
         {
             using var play = new Play(tutorialDone: true);
-            play.Click("ShopButton");
-            play.Wait(1.5f);
+            play.Click("ShopButton", 1.5f);
             Assert.Equal(EGameState.Shop, play.State);
             play.Phone.Back();
             Assert.Equal(EGameState.Menu, play.State);
             play.Wait(1.5f);
 
-            play.Click("ShopButton");
-            play.Wait(1.5f);
-            play.Click("ToggleSkins1");
-            play.Wait(0.5f);
-            play.Click("RareRewardButton");
-            play.Wait(0.5f);
+            play.Click("ShopButton", 1.5f);
+            play.Click("ToggleSkins1", 0.5f);
+            play.Click("RareRewardButton", 0.5f);
             Assert.Equal(EGameState.SpinnerMenu, play.State);
             play.Phone.Back();
             Assert.Equal(EGameState.Shop, play.State);
@@ -179,8 +167,7 @@ namespace QuadaNex.Tests
             play.Start();
             play.StartRun();
             play.EndRun();
-            play.Click("GameOverSpinnerButton");
-            play.Wait(0.5f);
+            play.Click("GameOverSpinnerButton", 0.5f);
             Assert.Equal(EGameState.SpinnerGameOver, play.State);
             play.Phone.Back();
             Assert.Equal(EGameState.GameOver, play.State);

@@ -15,8 +15,7 @@ namespace QuadaNex.Tests
         public void HapticsAreSaved_AndClicksVibrateOnlyWhileOn()
         {
             using var play = new Play(tutorialDone: true);
-            play.Click("SettingsButton");
-            play.Wait(0.6f);
+            play.Click("SettingsButton", 0.6f);
             play.Log();
             play.Click("HapticToggle");
             Assert.Equal(0, SavingData.GetData("HapticEnable"));
@@ -25,8 +24,7 @@ namespace QuadaNex.Tests
 
             play.Start();
             Assert.False(GameObject.Find("HapticToggle").GetComponent<UIToggle>().value);
-            play.Click("SettingsButton");
-            play.Wait(0.6f);
+            play.Click("SettingsButton", 0.6f);
             play.Click("HapticToggle");
             Assert.Equal(1, SavingData.GetData("HapticEnable"));
             play.Log();
@@ -40,8 +38,7 @@ namespace QuadaNex.Tests
         public void LinksOpenOtherGamesTheSocialPageAndTheStorePage()
         {
             using var play = new Play(tutorialDone: true);
-            play.Click("SettingsButton");
-            play.Wait(0.6f);
+            play.Click("SettingsButton", 0.6f);
             play.Log();
             play.Click("MoreGamesBtn1");
             play.Click("FacebookButton");
@@ -56,8 +53,7 @@ namespace QuadaNex.Tests
         public void StarTapsColourTheStars()
         {
             using var play = new Play(tutorialDone: true);
-            play.Click("SettingsButton");
-            play.Wait(0.6f);
+            play.Click("SettingsButton", 0.6f);
             play.Click("3Star");
             var colours = new[] { "1Star", "2Star", "3Star", "4Star", "5Star" }.Select(s => GameObject.Find(s).GetComponent<UISprite>().color).ToArray();
             Assert.Equal(new[] { true, true, true, false, false }, colours.Select(c => c == new Color(1f, 0.8f, 0.1f)));
@@ -68,8 +64,7 @@ namespace QuadaNex.Tests
         public void TheStoreAnswersUnpaid_UntilAPurchaseIsMade_ThenNoBannersOrInterstitials()
         {
             using var play = new Play(tutorialDone: true);
-            play.Click("SettingsButton");
-            play.Wait(0.6f);
+            play.Click("SettingsButton", 0.6f);
             play.Log();
             play.Click("RemoveAdsButton");
             play.Click("RestoreButton");

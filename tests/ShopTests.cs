@@ -16,8 +16,7 @@ namespace QuadaNex.Tests
         {
             using var play = new Play(tutorialDone: true);
             play.Run("AddCrystalls 250");
-            play.Click("ShopButton");
-            play.Wait(2f);
+            play.Click("ShopButton", 2f);
             Assert.Equal(EGameState.Shop, play.State);
             foreach (var (tab, reward) in new[] { (1, "RareRewardButton"), (2, "LevelsRewardButton"), (3, "VideosRewardButton"), (0, "CommonRewardButton") })
             {
@@ -30,72 +29,58 @@ namespace QuadaNex.Tests
 
             play.SwipeTo(4);
             Assert.Equal("100", GameObject.Find("SkinPriceCommon").GetComponent<UILabel>().text);
-            play.Click("SkinUnlockCommon");
-            play.Wait(1f);
+            play.Click("SkinUnlockCommon", 1f);
             Assert.Equal(150, SavingData.GetData("Coins"));
             Assert.Equal("1,0,0,0,1,0,0,0,0,0", SavingData.GetStringData("OpenCommonSkins", ""));
             Assert.True(Play.Seen("SkinPlayCommon"));
 
-            play.Click("ShopCloseButton");
-            play.Wait(1.5f);
-            play.Click("ShopButton");
-            play.Wait(2f);
-            play.Click("SkinUnlockRandomCommon");
-            play.Wait(1.5f);
+            play.Click("ShopCloseButton", 1.5f);
+            play.Click("ShopButton", 2f);
+            play.Click("SkinUnlockRandomCommon", 1.5f);
             Assert.Equal(50, SavingData.GetData("Coins"));
             Assert.Equal(3, SavingData.GetStringData("OpenCommonSkins", "").Split(',').Count(flag => flag == "1"));
 
             // Not enough coins: the counter shakes, then the free-coins button pulses.
-            play.SwipeTo(ShopList().skins.Select((name, i) => i).First(i => i > 0 && SavingData.GetStringData("OpenCommonSkins", "").Split(',')[i] == "0"));
+            play.SwipeTo(Play.ShopList().skins.Select((name, i) => i).First(i => i > 0 && SavingData.GetStringData("OpenCommonSkins", "").Split(',')[i] == "0"));
             play.Log();
-            play.Click("SkinUnlockCommon");
-            play.Wait(1.2f);
+            play.Click("SkinUnlockCommon", 1.2f);
             Assert.Equal(50, SavingData.GetData("Coins"));
             var log = play.Log();
             Assert.Contains("Sounds 23", log);
             Assert.Contains("Sounds 24", log);
 
             play.SwipeTo(4);
-            play.Click("SkinPlayCommon");
-            play.Wait(1.5f);
+            play.Click("SkinPlayCommon", 1.5f);
             Assert.Equal(EGameState.Menu, play.State);
             Assert.Equal("CommonBody4(Clone)", Body());
             play.Start();
             Assert.Equal("CommonBody4(Clone)", Body());
         }
 
-        private static (string[] skins, string middle) ShopList() => Play.ShopList();
-
         [Fact]
         public void ASpecialSkinOpensByItsLink_AndASkinIsTriedForAVideo()
         {
             using var play = new Play(tutorialDone: true);
-            play.Click("ShopButton");
-            play.Wait(2f);
-            play.Click("ToggleSkins1");
-            play.Wait(1.5f);
+            play.Click("ShopButton", 2f);
+            play.Click("ToggleSkins1", 1.5f);
             play.SwipeTo(3);
             Assert.True(Play.Seen("SkinSpecialBodyRare"));
             Assert.Equal("Like our page", GameObject.Find("SkinSpecialTextRare").GetComponent<UILabel>().text);
             play.Log();
-            play.Click("SkinSpecialBodyRare");
-            play.Wait(1f);
+            play.Click("SkinSpecialBodyRare", 1f);
             Assert.Contains("Open URL: fb://facewebmodal/f?href=https://example.com/publisher", play.Log());
             Assert.Equal(1, SavingData.GetData("SpecialRareSkin3"));
             Assert.Equal("RareBody3(Clone)", Body());
             Assert.True(Play.Seen("SkinPlayRare"));
 
-            play.Click("ToggleSkins3");
-            play.Wait(1.5f);
-            play.Click("VideosRewardButton");
-            play.Wait(1.5f);
+            play.Click("ToggleSkins3", 1.5f);
+            play.Click("VideosRewardButton", 1.5f);
             Assert.Equal(EGameState.Menu, play.State);
             Assert.StartsWith("VideosBody", Body());
             // The tried skin lasts one run.
             play.StartRun();
             play.EndRun();
-            play.Click("GameOverCloseButton");
-            play.Wait(1f);
+            play.Click("GameOverCloseButton", 1f);
             Assert.Equal("RareBody3(Clone)", Body());
         }
     }

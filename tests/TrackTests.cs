@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Dreamteck.Splines;
 using UnityEngine;
+using QuadaNex.Example;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -87,24 +88,11 @@ namespace QuadaNex.Tests
                 Assert.NotEmpty(crystals);
                 Assert.DoesNotContain(crystals, z => rings.Any(i => points[i] == z));
 
-                play.Click("LevelsButton");
-                play.Wait(0.5f);
-                play.Click("LevelsCloseButton");
-                play.Wait(0.5f);
+                play.Click("LevelsButton", 0.5f);
+                play.Click("LevelsCloseButton", 0.5f);
             }
             Assert.Contains(2, gaps);
             Assert.Contains(gaps, gap => gap >= 5);
-        }
-
-        /// <summary>
-        /// Aims at the nearest crystal ahead, as far as the tube lets it.
-        /// </summary>
-        private static float NextCrystal()
-        {
-            float z = PlayerController.Instance.transform.position.z, center = Play.TubeCenter();
-            var crystal = Play.All("Crystal(Clone)").Where(c => c.activeInHierarchy && c.transform.position.z > z && c.transform.position.z < z + 3f)
-                .OrderBy(c => c.transform.position.z).FirstOrDefault();
-            return crystal == null ? center : Mathf.Clamp(crystal.transform.position.x, center - 0.5f, center + 0.5f);
         }
 
         [Fact]
@@ -119,20 +107,19 @@ namespace QuadaNex.Tests
                 effects.UnionWith(Play.All("CrystalEffect(Clone)"));
                 return SavingData.GetData("Coins") >= coins;
             };
-            play.Steer(40f, NextCrystal, coinsReach(1));
+            play.Steer(40f, Play.NextCrystal, coinsReach(1));
             Assert.Equal("1", GameObject.Find("CoinsLabel").GetComponent<UILabel>().text);
             Assert.Single(effects);
 
             play.Steer(5f, until: () => coinsReach(0)() && effects.All(e => !e.activeSelf));
             Assert.All(effects, e => Assert.False(e.activeSelf));
             int made = effects.Count;
-            play.Steer(40f, NextCrystal, coinsReach(SavingData.GetData("Coins") + 1));
+            play.Steer(40f, Play.NextCrystal, coinsReach(SavingData.GetData("Coins") + 1));
             Assert.Equal(made, effects.Count);
 
             // The next run's track has its crystals again.
             play.EndRun();
-            play.Click("GameOverCloseButton");
-            play.Wait(1f);
+            play.Click("GameOverCloseButton", 1f);
             Assert.Contains(Play.All("Crystal(Clone)"), c => c.activeInHierarchy);
         }
 
@@ -140,12 +127,10 @@ namespace QuadaNex.Tests
         public void TheGhostAppearsAhead_AndPassingItGives1000()
         {
             using var play = new Play(tutorialDone: true);
-            Inspector.Set(PlayerController.Instance, "_probabilitySpawnGhos", 1f);
+            GameScene.Set(PlayerController.Instance, ("_probabilitySpawnGhos", 1f));
             // Leaving the levels list loads the endless level again, and with it the ghost's roll.
-            play.Click("LevelsButton");
-            play.Wait(0.5f);
-            play.Click("LevelsCloseButton");
-            play.Wait(0.5f);
+            play.Click("LevelsButton", 0.5f);
+            play.Click("LevelsCloseButton", 0.5f);
             play.StartRun();
 
             var ghost = GameObject.Find("Ghost").transform;

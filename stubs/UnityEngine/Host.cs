@@ -30,7 +30,7 @@ namespace UnityEngine
         /// </summary>
         public static readonly List<string> Errors = new List<string>();
 
-        public static int frameCount { get; private set; }
+        internal static int frameCount { get; private set; }
 
         /// <summary>
         /// Registers how a scene is built for SceneManager.LoadScene.
@@ -362,9 +362,9 @@ namespace UnityEngine
                 catch (Exception e)
                 {
                     LogError($"a coroutine of {r.owner.GetType().Name} on '{r.owner.name}'", e);
-                    moved = false;
-                    r.stack.Clear();
-                    r.stack.Push(top);
+                    r.done = true;
+                    routines.Remove(r);
+                    return;
                 }
                 if (r.done) return;
                 if (!moved)
