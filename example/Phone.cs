@@ -150,13 +150,15 @@ namespace QuadaNex.Example
         public string Look()
         {
             var player = PlayerController.Instance;
-            return string.Format(CultureInfo.InvariantCulture, "GameState {0} | score {1} | coins {2} | best {3} | speed {4:0.0} | ring x {5:0.00} | tube x {6:0.00}",
+            return string.Format(CultureInfo.InvariantCulture, "GameState {0} | score {1} | coins {2} | best {3} | speed {4:0.0} | ring x {5:0.00} | tube x {6:0.00} | field of view {7} | camera x {8:0.00}",
                 GameController.Instance.GameState, GUIController.Instance.Scores, SavingData.GetData("Coins"), SavingData.GetData("BestScore"),
-                player.Speed, player.BodyXPosition, GameObject.Find("TubeCenter").transform.position.x);
+                player.Speed, player.BodyXPosition, GameObject.Find("TubeCenter").transform.position.x,
+                UnityEngine.Object.FindObjectOfType<Camera>().fieldOfView, player.transform.GetChild(1).localPosition.x);
         }
 
         /// <summary>
-        /// A named object: whether it is active and seen, its alpha and its text.
+        /// A named object: whether it is active and seen, its local position, its alpha and its
+        /// text.
         /// </summary>
         public string Look(string name)
         {
@@ -165,7 +167,8 @@ namespace QuadaNex.Example
             var widget = target.GetComponent<UIWidget>();
             var panel = target.GetComponent<UIPanel>();
             var label = target.GetComponent<UILabel>();
-            return string.Format(CultureInfo.InvariantCulture, "{0}: {1}{2}{3}", name, IsVisible(target) ? "seen" : "active, not seen",
+            var at = target.transform.localPosition;
+            return string.Format(CultureInfo.InvariantCulture, "{0}: {1}, at ({2}, {3}, {4}){5}{6}", name, IsVisible(target) ? "seen" : "active, not seen", at.x, at.y, at.z,
                 widget != null ? $", alpha {widget.alpha:0.00}" : panel != null ? $", alpha {panel.alpha:0.00}" : "",
                 label != null ? $", text \"{label.text}\"" : "");
         }

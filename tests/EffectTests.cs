@@ -18,8 +18,8 @@ namespace QuadaNex.Tests
         public void TheCameraAndTheInterfaceFitTheScreen(int width, int height, float fieldOfView, bool corrected)
         {
             using var play = new Play(false, width: width, height: height);
-            Assert.Equal(fieldOfView, Object.FindObjectOfType<Camera>().fieldOfView);
-            Assert.Equal(corrected, GameObject.Find("ScoreLabel").transform.localPosition == new Vector3(0f, 760f, 0f));
+            Assert.Contains($"field of view {fieldOfView} |", play.Run("look"));
+            Assert.Equal(corrected, play.Run("look ScoreLabel").Contains("at (0, 760, 0)"));
         }
 
         [Fact]
@@ -29,11 +29,9 @@ namespace QuadaNex.Tests
             play.StartRun();
             // Early on, the tube keeps near its start.
             play.Steer(1f, () => 0.45f);
-            var rig = GameObject.Find("CameraRig").transform;
-            Assert.Equal(0.5f, rig.localPosition.x, 2);
-            Assert.True(GameObject.Find("Camera").transform.localPosition.x > 0.1f);
+            Assert.EndsWith("camera x 0.50", play.Run("look"));
             play.Steer(1f, () => 0f);
-            Assert.Equal(0f, rig.localPosition.x, 2);
+            Assert.EndsWith("camera x 0.00", play.Run("look"));
         }
 
         /// <summary>

@@ -89,7 +89,11 @@ namespace QuadaNex.Tests
             play.Run("HideDebugData");
             Assert.Equal("", GameObject.Find("DebugData").GetComponent<UILabel>().text);
 
+            play.Run("AddCrystalls 99999999999");
+            Assert.Equal("7", GameObject.Find("CoinsLabel").GetComponent<UILabel>().text);
+
             play.Run("ResetAllData");
+            Assert.StartsWith("GameState", play.Run("look"));
             play.Wait(6f);
             Assert.Equal("0", GameObject.Find("CoinsLabel").GetComponent<UILabel>().text);
             Assert.Equal(EGameState.Menu, play.State);

@@ -42,7 +42,7 @@ namespace Opencoding.CommandHandlerSystem
             {
                 for (int i = 0; i < args.Length; i++) args[i] = Convert.ChangeType(words[i + 1], parameters[i].ParameterType, CultureInfo.InvariantCulture);
             }
-            catch (FormatException)
+            catch (Exception e) when (e is FormatException || e is OverflowException)
             {
                 return usage;
             }

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine (UnityEngine): the player loop. Unity itself is the host that
 // loads a scene and drives the scripts; here the program that plays Unity's part (the start)
 // registers how scene 0 is built and steps the frames through this class. Per frame: trigger
-// contacts, Start, Update, invokes, coroutines, LateUpdate, end-of-frame coroutines.
+// contacts, Start, Update, invokes, coroutines, LateUpdate, end-of-frame coroutines; a scene
+// asked for is loaded before the next frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -26,7 +27,7 @@ namespace UnityEngine
         private static int _phase;
 
         /// <summary>
-        /// The messages and exceptions logged as errors, in order; the start and tests read them.
+        /// The messages and exceptions logged as errors, in order; the tests read them.
         /// </summary>
         public static readonly List<string> Errors = new List<string>();
 
@@ -42,6 +43,7 @@ namespace UnityEngine
         /// </summary>
         public static void Step(float deltaTime = 1f / 60f)
         {
+            if (_pendingScene >= 0) LoadPendingScene();
             frameCount++;
             Time.deltaTime = deltaTime;
             Time.timeAsDouble += deltaTime;
@@ -65,7 +67,6 @@ namespace UnityEngine
             RunRoutines(true);
             Input.down.Clear();
             _phase = 0;
-            if (_pendingScene >= 0) LoadScene(_pendingScene);
         }
 
         /// <summary>
@@ -106,13 +107,14 @@ namespace UnityEngine
 
         #region Scenes
 
-        internal static void LoadScene(int index)
+        /// <summary>
+        /// As in Unity, the scene is loaded at the start of the next frame.
+        /// </summary>
+        internal static void LoadScene(int index) => _pendingScene = index;
+
+        private static void LoadPendingScene()
         {
-            if (_phase != 0)
-            {
-                _pendingScene = index;
-                return;
-            }
+            int index = _pendingScene;
             _pendingScene = -1;
             foreach (var go in objects) go.destroyed = true;
             foreach (var c in components) c.destroyed = true;
