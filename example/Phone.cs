@@ -81,12 +81,15 @@ namespace QuadaNex.Example
         }
 
         /// <summary>
-        /// Taps a button or toggle the player can see.
+        /// Taps a button or toggle the player can see, unless a screen with a collider over it
+        /// takes the tap.
         /// </summary>
         public string Click(string name)
         {
             var target = Visible(name);
             if (target == null) return $"No {name} on the screen";
+            var cover = Catcher(c => c.GetComponent<UIPanel>() != null && !c.GetComponentsInChildren<Transform>().Contains(target.transform));
+            if (cover != null) return $"The tap lands on {cover.name}";
             target.SendMessage("OnClick");
             return null;
         }
@@ -98,8 +101,7 @@ namespace QuadaNex.Example
         /// </summary>
         public string Drag(float dx, float seconds = 0f, bool lift = true)
         {
-            var area = UnityEngine.Object.FindObjectsOfType<BoxCollider>().FirstOrDefault(c => c.enabled
-                && (c.GetComponent<UIWidget>() != null || c.GetComponent<UIPanel>() != null) && IsVisible(c.gameObject));
+            var area = Catcher(c => c.GetComponent<UIWidget>() != null || c.GetComponent<UIPanel>() != null);
             if (area != null) return $"The touch lands on {area.name}";
 
             var finger = PlayerController.Instance.transform.GetChild(0).GetComponent<QuickDrag>();
@@ -111,6 +113,14 @@ namespace QuadaNex.Example
             }
             if (lift) finger.Release();
             return null;
+        }
+
+        /// <summary>
+        /// The first interface area of the given kind, seen and with its collider on.
+        /// </summary>
+        private static BoxCollider Catcher(Func<BoxCollider, bool> kind)
+        {
+            return UnityEngine.Object.FindObjectsOfType<BoxCollider>().FirstOrDefault(c => c.enabled && kind(c) && IsVisible(c.gameObject));
         }
 
         /// <summary>

@@ -77,6 +77,7 @@ namespace QuadaNex.Tests
             Assert.Equal(10, shown.SelectMany(active => active).Distinct().Count());
 
             // The spinner button's diamonds light in turn and its price changes.
+            Assert.True(Play.Seen("SpinnerRotatorPrice"));
             var diamonds = Enumerable.Range(0, 4).Select(i => GameObject.Find($"Diamond{i}").GetComponent<UISprite>()).ToArray();
             var lit = Watch(play, 4.5f, () => System.Array.FindIndex(diamonds, d => d.color == Color.white));
             Assert.Equal(new[] { 0, 1, 2, 3 }, lit.Where(i => i >= 0).Distinct().OrderBy(i => i));

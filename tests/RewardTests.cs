@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using Services;
 using UnityEngine;
 using Xunit;
 
@@ -28,10 +29,27 @@ namespace QuadaNex.Tests
         public void CoinsForAVideoAndTheGifts_ArePaidByTheCoinBurst_AndAnAffordableSkinTakesSlot0()
         {
             using var play = new Play(tutorialDone: true);
+            try
+            {
+                CoinsForAVideoAndTheGifts(play);
+            }
+            finally
+            {
+                AdNetwork.Video = VideoAnswer.Watched;
+            }
+        }
+
+        private static void CoinsForAVideoAndTheGifts(Play play)
+        {
             play.Run("AddCrystalls 60");
             Round(play);
             Assert.Equal("", Slot(0));
             Assert.Equal("+50", Text("VideoRewardPrice"));
+            AdNetwork.Video = VideoAnswer.Skipped;
+            play.Click("VideoRewardBig", 0.5f);
+            Assert.True(Play.Seen("VideoNoResult"));
+            play.Wait(3f);
+            AdNetwork.Video = VideoAnswer.Watched;
             play.Click("VideoRewardBig", 2.5f);
             Assert.Equal("+50", Text("CoinsCounter"));
             Assert.True(Play.Seen("CoinsCounter"));
@@ -52,6 +70,15 @@ namespace QuadaNex.Tests
             Assert.Equal(30, SavingData.GetData("GiftReward"));
             play.Click("GiftCloseButton", 0.5f);
             Assert.Equal(EGameState.GameOver, play.State);
+
+            // The gift video's notices show over the game-over screen.
+            AdNetwork.Video = VideoAnswer.None;
+            play.Click("PresentVideoBig", 0.5f);
+            Assert.True(Play.Seen("GiftNotReady"));
+            AdNetwork.Video = VideoAnswer.Skipped;
+            play.Click("PresentVideoBig", 0.5f);
+            Assert.True(Play.Seen("GiftNoResult"));
+            Assert.Equal(200, SavingData.GetData("Coins"));
         }
 
         [Fact]
@@ -71,6 +98,7 @@ namespace QuadaNex.Tests
             float z = pointer.rotation.eulerAngles.z;
             Assert.Equal(Text($"SectorPrice{11 - (int)z / 30}"), prize.ToString());
             Assert.Equal(prize, SavingData.GetData("Coins"));
+            Assert.True(Play.Seen("SpinnerPrize"));
             Assert.True(Play.Seen("SpinnerReEarn"));
             play.Click("SpinnerCloseButton");
             Assert.Equal(EGameState.Shop, play.State);
@@ -96,9 +124,13 @@ namespace QuadaNex.Tests
             Assert.Equal("ShareEarnBig", Slot(0));
             Assert.Equal("+40", Text("ShareEarnPrice"));
             play.Click("ShareEarnBig", 0.5f);
+            play.Click("ShareCloseButton", 2f);
+            Assert.Equal(0, SavingData.GetData("Coins"));
+            play.Click("ShareEarnBig", 0.5f);
             play.Click("ShareRewardButton", 3.5f);
             Assert.Contains("Share sheet", play.Log());
-            play.Click("ShareRewardClose", 1f);
+            Assert.False(Play.Seen("ShareCloseButton"));
+            play.Click("ShareRewardClaim", 1f);
             Assert.Equal("", Slot(0));
             play.Wait(5f);
             Assert.Equal(40, SavingData.GetData("Coins"));

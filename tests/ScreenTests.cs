@@ -124,6 +124,13 @@ namespace QuadaNex.Tests
                 if (round == 1) play.Steer(2f);
                 play.Log();
                 play.EndRun();
+                if (round == 1)
+                {
+                    // While the video's coins are paid, the game-over buttons take no tap.
+                    play.Click("VideoRewardBig", 1f);
+                    Assert.Equal("The tap lands on VideoGameOver", play.Phone.Click("GameOverCloseButton"));
+                    play.Wait(5f);
+                }
                 var log = play.Log();
                 rounds.Add((Slots(), log.Contains("Ads: interstitial shown"), KetchappPromo.SquareShown, log.Contains("Open URL: https://example.com/store/")));
                 play.Click("GameOverCloseButton", 1f);
