@@ -48,7 +48,8 @@ namespace QuadaNex
 
         /// <summary>
         /// Started as a screen opens, before its state is set; while that state lasts, the back
-        /// key closes the screen through the handler of its close button.
+        /// key closes the screen through the handler of its close button, on the spinner only
+        /// once its video and spin are over, as its close button is hidden until then.
         /// </summary>
         public IEnumerator EscapeButtonCoroutine()
         {
@@ -57,7 +58,9 @@ namespace QuadaNex
             var screen = _gameController.GameState;
             while (_gameController.GameState == screen)
             {
-                if (Input.GetKeyDown(KeyCode.Escape))
+                bool spinnerBusy = (screen == EGameState.SpinnerMenu || screen == EGameState.SpinnerGameOver)
+                    && MonoSingleton<SpinnerVideoReward>.Instance.VideoInView;
+                if (Input.GetKeyDown(KeyCode.Escape) && !spinnerBusy)
                 {
                     var gui = MonoSingleton<GUIController>.Instance;
                     switch (screen)

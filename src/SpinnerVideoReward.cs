@@ -69,6 +69,7 @@ namespace QuadaNex
 		bool _spinnerIsUse;
 		bool _spinnerIsRun;
 		bool _videoInView;		
+		public bool VideoInView { get { return _videoInView; } }
 
 		EGameState _gameStateOnStartingVideoRewarded;
 

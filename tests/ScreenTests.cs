@@ -159,25 +159,26 @@ namespace QuadaNex.Tests
             Assert.Equal(EGameState.Menu, play.State);
             play.Wait(1.5f);
 
-            play.Click("ShopButton", 1.5f);
-            play.Click("ToggleSkins1", 0.5f);
-            play.Click("RareRewardButton", 0.5f);
-            Assert.Equal(EGameState.SpinnerMenu, play.State);
-            play.Phone.Back();
-            Assert.Equal(EGameState.Shop, play.State);
-            play.Wait(0.5f);
-            Assert.False(Play.Seen("SpinnerCloseButton"));
-            play.Phone.Back();
-            Assert.Equal(EGameState.Menu, play.State);
-
-            // A spinner left by the back key before its reward stays busy until the next launch.
-            play.Start();
+            // While the spinner's video or spin runs, the back key does nothing; then it closes
+            // the spinner, which can be spun again.
             play.StartRun();
             play.EndRun();
             play.Click("GameOverSpinnerButton", 0.5f);
+            play.Phone.Back();
+            play.Click("SpinnerGetReward", 3f);
+            play.Phone.Back();
             Assert.Equal(EGameState.SpinnerGameOver, play.State);
+            play.Wait(13f);
             play.Phone.Back();
             Assert.Equal(EGameState.GameOver, play.State);
+            play.Wait(0.5f);
+            Assert.False(Play.Seen("SpinnerCloseButton"));
+            int coins = SavingData.GetData("Coins");
+            play.Click("GameOverSpinnerButton", 0.5f);
+            play.Click("SpinnerGetReward", 16f);
+            Assert.True(SavingData.GetData("Coins") > coins);
+
+            play.Phone.Back();
             play.Phone.Back();
             play.Wait(1f);
             Assert.Equal(EGameState.Menu, play.State);
