@@ -129,12 +129,14 @@ namespace QuadaNex
         }
 
         /// <summary>
-        /// Colliders go off at once; the ring returns to the pool after its effect. A broken ring
-        /// ends the combo, and new rings are placed at the initial size again.
+        /// Colliders go off and the ring leaves the track's list at once; it returns to the pool
+        /// after its effect. A broken ring ends the combo, and new rings are placed at the initial
+        /// size again.
         /// </summary>
         public void HideRing(GameObject ring, bool collected)
         {
             SetColliders(ring.transform, false);
+            _rings.Remove(ring.transform);
 
             if (!collected)
             {
@@ -155,11 +157,7 @@ namespace QuadaNex
 
             effect.enabled = false;
             effect.ResetToBeginning();
-            // A ring that ResetWorld already took back may be on the track again by now.
-            if (_rings.Remove(ring))
-            {
-                _ringsPool.FreeElement(ring, true);
-            }
+            _ringsPool.FreeElement(ring, true);
         }
 
         /// <summary>
@@ -189,8 +187,7 @@ namespace QuadaNex
 
             foreach (var ring in _rings)
             {
-                if (ring.position.z > playerZ && ring.GetChild(1).GetComponent<BoxCollider>().enabled
-                    && (first == null || ring.position.z < first.position.z))
+                if (ring.position.z > playerZ && (first == null || ring.position.z < first.position.z))
                 {
                     first = ring;
                 }

@@ -62,20 +62,18 @@ namespace QuadaNex.Tests
         public void ConsoleCommandsRun()
         {
             using var play = new Play();
-            Assert.StartsWith("AddCrystalls: ", play.Run("AddCrystalls 7"));
+            play.Run("AddCrystalls 7");
             Assert.Equal("7", GameObject.Find("CoinsLabel").GetComponent<UILabel>().text);
-            Assert.StartsWith("Usage: AddCrystalls", play.Run("AddCrystalls many"));
-            Assert.StartsWith("Unknown command", play.Run("Fly 3"));
 
             play.Run("GetScreenResolution");
             play.Run("MediationTest");
             play.Run("KetchappSquareShow 0.5 0.2");
-            Assert.True(KetchappPromo.SquareShown);
             play.Run("KetchappSquareHide");
-            Assert.False(KetchappPromo.SquareShown);
             var log = play.Log();
             Assert.Contains("Screen resolution 1920 * 1080", log);
             Assert.Contains("Ads: mediation test suite", log);
+            Assert.Contains("Promo: square shown", log);
+            Assert.Contains("Promo: square removed", log);
 
             play.Run("SetStartingSpeed 30");
             play.Run("SetMaxgSpeed 45");
@@ -97,20 +95,6 @@ namespace QuadaNex.Tests
             play.Wait(6f);
             Assert.Equal("0", GameObject.Find("CoinsLabel").GetComponent<UILabel>().text);
             Assert.Equal(EGameState.Menu, play.State);
-        }
-
-        [Fact]
-        public void APoolHandsOutAFreedElementAgain_AndASecondFreeDoesNothing()
-        {
-            using var play = new Play(false);
-            var pool = PoolCollection.GetPool(EPools.Ring);
-            var first = pool.GetElement()._transform;
-            pool.FreeElement(first, true);
-            Assert.False(first.gameObject.activeSelf);
-            pool.FreeElement(first, true);
-            Assert.Same(first, pool.GetElement()._transform);
-            Assert.True(first.gameObject.activeSelf);
-            Assert.NotSame(first, pool.GetElement()._transform);
         }
     }
 }

@@ -53,6 +53,14 @@ namespace QuadaNex.Tests
             Assert.True(Play.Seen("LevelsCloseButton"));
             Assert.Equal(1f, Check("Level_2_02"));
 
+            // Played again, the completed level pays nothing.
+            PlayLevel(play, "Level_2_02");
+            play.Steer(60f);
+            coins = SavingData.GetData("Coins");
+            play.Wait(9f);
+            Assert.Equal(coins, SavingData.GetData("Coins"));
+            Assert.Equal(1, SavingData.GetData("OpenLevelsTotal"));
+
             play.Start();
             play.Click("LevelsButton", 0.5f);
             Assert.Equal(0f, Check("Level_2_00"));
@@ -65,25 +73,6 @@ namespace QuadaNex.Tests
             play.Wait(0.5f);
             Assert.Equal("1/3 levels completed", GameObject.Find("LevelsCounterLabel").GetComponent<UILabel>().text);
             Assert.True(Play.Seen("LevelsCounterLabel"));
-        }
-
-        [Fact]
-        public void ACompletedLevelPaysNothingTheSecondTime()
-        {
-            using var play = new Play(tutorialDone: true);
-            PlayLevel(play, "Level_4_00");
-            play.Steer(60f);
-            int coins = SavingData.GetData("Coins");
-            play.Wait(9f);
-            Assert.Equal(coins + 50, SavingData.GetData("Coins"));
-
-            PlayLevel(play, "Level_4_00");
-            play.Steer(60f);
-            coins = SavingData.GetData("Coins");
-            play.Wait(9f);
-            Assert.Equal(coins, SavingData.GetData("Coins"));
-            Assert.Equal(1, SavingData.GetData("OpenLevelsTotal"));
-            Assert.True(Play.Seen("LevelsCloseButton"));
         }
 
         [Fact]

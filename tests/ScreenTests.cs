@@ -132,7 +132,7 @@ namespace QuadaNex.Tests
                     play.Wait(5f);
                 }
                 var log = play.Log();
-                rounds.Add((Slots(), log.Contains("Ads: interstitial shown"), KetchappPromo.SquareShown, log.Contains("Open URL: https://example.com/store/")));
+                rounds.Add((Slots(), log.Contains("Ads: interstitial shown"), log.Contains("Promo: square shown"), log.Contains("Open URL: https://example.com/store/")));
                 play.Click("GameOverCloseButton", 1f);
             }
 

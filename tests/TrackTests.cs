@@ -33,13 +33,13 @@ namespace QuadaNex.Tests
         private static Transform NextRing() => RingsManager.Instance.GetFirstRing();
 
         [Fact]
-        public void RingsInACombo_ScoreMoreAndGrowTheRing_UntilOneBreaks()
+        public void RingsInACombo_ScoreMoreUpToTheCap_AndGrowTheRing_UntilOneBreaks()
         {
             using var play = new Play(tutorialDone: true);
             play.StartRun();
             var scores = new List<int>();
-            play.Steer(30f, until: RingScores(scores, 2));
-            Assert.Equal(new[] { 5, 10 }, scores);
+            play.Steer(60f, until: RingScores(scores, 12));
+            Assert.Equal(new[] { 5, 10, 15, 20, 25, 30, 35, 40, 45, 50, 50, 50 }, scores);
             play.Steer(0.3f);
             Assert.True(GameObject.Find("Body").transform.localScale.x > 1f);
             Assert.True(NextRing().localScale.x > 0.96f, "the rings ahead grow with the player's ring");
@@ -59,16 +59,6 @@ namespace QuadaNex.Tests
             play.Steer(30f, until: RingScores(scores, 1));
             Assert.Equal(EGameState.Game, play.State);
             Assert.Equal(new[] { 5 }, scores);
-        }
-
-        [Fact]
-        public void ComboScoresStopGrowingAtTheCap()
-        {
-            using var play = new Play(tutorialDone: true);
-            play.StartRun();
-            var scores = new List<int>();
-            play.Steer(60f, until: RingScores(scores, 12));
-            Assert.Equal(new[] { 5, 10, 15, 20, 25, 30, 35, 40, 45, 50, 50, 50 }, scores);
         }
 
         [Fact]

@@ -141,13 +141,7 @@ public class TweenPosition : UITweener
     public Vector3 from;
     public Vector3 to;
 
-    public Vector3 value
-    {
-        get => transform.localPosition;
-        set => transform.localPosition = value;
-    }
-
-    protected override void OnUpdate(float factor) => value = from * (1f - factor) + to * factor;
+    protected override void OnUpdate(float factor) => transform.localPosition = from * (1f - factor) + to * factor;
 }
 
 /// <summary>
@@ -158,17 +152,12 @@ public class TweenColor : UITweener
     public Color from = Color.white;
     public Color to = Color.white;
 
-    public Color value
+    protected override void OnUpdate(float factor)
     {
-        get => GetComponent<UIWidget>() is UIWidget w ? w.color : GetComponent<Renderer>() is Renderer r ? r.material.color : Color.clear;
-        set
-        {
-            if (GetComponent<UIWidget>() is UIWidget w) w.color = value;
-            else if (GetComponent<Renderer>() is Renderer r) r.material.color = value;
-        }
+        var value = Color.Lerp(from, to, factor);
+        if (GetComponent<UIWidget>() is UIWidget w) w.color = value;
+        else if (GetComponent<Renderer>() is Renderer r) r.material.color = value;
     }
-
-    protected override void OnUpdate(float factor) => value = Color.Lerp(from, to, factor);
 }
 
 public class TweenRotation : UITweener

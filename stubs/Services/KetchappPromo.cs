@@ -4,25 +4,15 @@ using UnityEngine;
 
 public static class KetchappPromo
 {
-    public static bool SquareShown { get; private set; }
-
     public static bool IsKetchappGdprOptin()
     {
         Debug.Log("Promo: analytics consent asked, not given");
         return false;
     }
 
-    public static void ShowKetchappSquare(float x, float y)
-    {
-        SquareShown = true;
-        Debug.Log($"Promo: square shown at ({x}, {y})");
-    }
+    public static void ShowKetchappSquare(float x, float y) => Debug.Log($"Promo: square shown at ({x}, {y})");
 
-    public static void RemoveKetchappSquare()
-    {
-        SquareShown = false;
-        Debug.Log("Promo: square removed");
-    }
+    public static void RemoveKetchappSquare() => Debug.Log("Promo: square removed");
 
     public static void FetchKetchappSquare() => Debug.Log("Promo: square fetched");
 }

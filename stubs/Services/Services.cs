@@ -1,7 +1,8 @@
 // Stand-ins for the ad network, the app store and the sign-in service with its leaderboard:
 // plain stand-ins, not rebuilt; they log what they are asked. Whether a rewarded video is ready
 // and watched is the setting QUADANEX_VIDEO (watched, skipped or none; watched by default). The
-// store always answers unpaid; only a test's own call to Grant makes it answer paid.
+// store always answers unpaid; only a test's own call to Grant makes it answer paid, until the
+// test revokes it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -52,6 +53,11 @@ namespace Services
         /// For a test's own call only: the store answers paid for this product.
         /// </summary>
         public static void Grant(string product) => granted.Add(product);
+
+        /// <summary>
+        /// Undoes Grant, where the test that granted ends.
+        /// </summary>
+        public static void Revoke(string product) => granted.Remove(product);
 
         public static void Purchase(string product, Action<bool> done)
         {

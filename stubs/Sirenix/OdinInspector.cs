@@ -8,8 +8,7 @@ namespace Sirenix.OdinInspector
     {
         None,
         Info,
-        Warning,
-        Error
+        Warning
     }
 
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
@@ -23,11 +22,7 @@ namespace Sirenix.OdinInspector
     [AttributeUsage(AttributeTargets.All, AllowMultiple = true)]
     public class FoldoutGroupAttribute : Attribute
     {
-        public FoldoutGroupAttribute(string groupName, float order = 0f)
-        {
-        }
-
-        public FoldoutGroupAttribute(string groupName, int group)
+        public FoldoutGroupAttribute(string groupName, int group = 0)
         {
         }
     }

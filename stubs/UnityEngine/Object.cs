@@ -230,8 +230,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName) => Host.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
 
         public bool IsInvoking() => Host.invokes.Exists(i => i.owner == this);
-
-        public bool IsInvoking(string methodName) => Host.invokes.Exists(i => i.owner == this && i.method == methodName);
     }
 
     /// <summary>

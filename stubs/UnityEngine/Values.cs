@@ -142,8 +142,6 @@ namespace UnityEngine
     {
         private static System.Random _random = new System.Random();
 
-        public static void InitState(int seed) => _random = new System.Random(seed);
-
         public static int Range(int min, int max) => max <= min ? min : _random.Next(min, max);
 
         public static float Range(float min, float max) => min + (max - min) * (_random.Next(0, Steps + 1) / (float)Steps);
