@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using QuadaNex.Example;
+using Services;
 using UnityEngine;
 using Object = UnityEngine.Object;
 using Xunit;
@@ -12,7 +13,8 @@ namespace QuadaNex.Tests
 {
     /// <summary>
     /// A player with the game on a phone, as the start builds it, with a save folder of its own.
-    /// What the game logs is kept; no engine error may be logged by the end.
+    /// What the game logs is kept; no engine error may be logged by the end, when videos are
+    /// watched again.
     /// </summary>
     public sealed class Play : IDisposable
     {
@@ -156,6 +158,7 @@ namespace QuadaNex.Tests
         public void Dispose()
         {
             Console.SetOut(_console);
+            AdNetwork.Video = VideoAnswer.Watched;
             try
             {
                 Assert.True(Host.Errors.Count == 0, string.Join("\n", Host.Errors));

@@ -29,18 +29,6 @@ namespace QuadaNex.Tests
         public void CoinsForAVideoAndTheGifts_ArePaidByTheCoinBurst_AndAnAffordableSkinTakesSlot0()
         {
             using var play = new Play(tutorialDone: true);
-            try
-            {
-                CoinsForAVideoAndTheGifts(play);
-            }
-            finally
-            {
-                AdNetwork.Video = VideoAnswer.Watched;
-            }
-        }
-
-        private static void CoinsForAVideoAndTheGifts(Play play)
-        {
             play.Run("AddCrystalls 60");
             Round(play);
             Assert.Equal("", Slot(0));

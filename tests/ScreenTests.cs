@@ -72,39 +72,32 @@ namespace QuadaNex.Tests
         public void ADeclinedUnwatchedMissingOrLateVideoEndsTheRun()
         {
             using var play = new Play(tutorialDone: true);
-            try
-            {
-                RunToContinue(play);
-                play.Click("ContinueCloseButton", 1f);
-                Assert.True(Play.Seen("GameOverCloseButton"));
-                play.Click("GameOverCloseButton", 1f);
+            RunToContinue(play);
+            play.Click("ContinueCloseButton", 1f);
+            Assert.True(Play.Seen("GameOverCloseButton"));
+            play.Click("GameOverCloseButton", 1f);
 
-                AdNetwork.Video = VideoAnswer.Skipped;
-                RunToContinue(play);
-                play.Click("ContinueVideoButton", 0.5f);
-                Assert.True(Play.Seen("ContinueNoResult"));
-                play.Wait(3.5f);
-                Assert.True(Play.Seen("GameOverCloseButton"));
-                play.Click("GameOverCloseButton", 1f);
+            AdNetwork.Video = VideoAnswer.Skipped;
+            RunToContinue(play);
+            play.Click("ContinueVideoButton", 0.5f);
+            Assert.True(Play.Seen("ContinueNoResult"));
+            play.Wait(3.5f);
+            Assert.True(Play.Seen("GameOverCloseButton"));
+            play.Click("GameOverCloseButton", 1f);
 
-                AdNetwork.Video = VideoAnswer.None;
-                RunToContinue(play);
-                Assert.False(Play.Seen("ContinueVideoButton"));
-                Assert.True(Play.Seen("GameOverCloseButton"));
-                play.Click("GameOverCloseButton", 1f);
+            AdNetwork.Video = VideoAnswer.None;
+            RunToContinue(play);
+            Assert.False(Play.Seen("ContinueVideoButton"));
+            Assert.True(Play.Seen("GameOverCloseButton"));
+            play.Click("GameOverCloseButton", 1f);
 
-                AdNetwork.Video = VideoAnswer.Watched;
-                RunToContinue(play);
-                Assert.True(Play.Seen("ContinueVideoButton"));
-                play.Wait(6.5f);
-                Assert.False(Play.Seen("ContinueVideoButton"));
-                Assert.True(Play.Seen("GameOverCloseButton"));
-                Assert.Equal(EGameState.GameOver, play.State);
-            }
-            finally
-            {
-                AdNetwork.Video = VideoAnswer.Watched;
-            }
+            AdNetwork.Video = VideoAnswer.Watched;
+            RunToContinue(play);
+            Assert.True(Play.Seen("ContinueVideoButton"));
+            play.Wait(6.5f);
+            Assert.False(Play.Seen("ContinueVideoButton"));
+            Assert.True(Play.Seen("GameOverCloseButton"));
+            Assert.Equal(EGameState.GameOver, play.State);
         }
 
         /// <summary>
