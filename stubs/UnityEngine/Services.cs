@@ -107,8 +107,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool HasKey(string key) => Values.ContainsKey(key);
-
         public static string GetString(string key, string defaultValue = "") => Values.TryGetValue(key, out var v) ? v : defaultValue;
 
         public static void SetString(string key, string value)
@@ -223,8 +221,8 @@ namespace UnityEngine.SceneManagement
     public static class SceneManager
     {
         /// <summary>
-        /// Destroys the scene's objects and builds the scene again as the start registered it; in
-        /// a frame, this happens when the frame ends.
+        /// Destroys the scene's objects and builds the scene again as the start registered it,
+        /// before the next frame.
         /// </summary>
         public static void LoadScene(int sceneBuildIndex) => Host.LoadScene(sceneBuildIndex);
     }
