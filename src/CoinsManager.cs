@@ -74,8 +74,9 @@ namespace QuadaNex
         }
 
         /// <summary>
-        /// Clears and returns every active particle effect. The side-repeat counter is reset
-        /// whatever _generateCoin is.
+        /// Clears and returns every active particle effect, and stops the pickup and hide
+        /// coroutines, so none of them frees later what this frees now or ResetWorld frees. The
+        /// side-repeat counter is reset whatever _generateCoin is.
         /// </summary>
         public void GameOver()
         {
@@ -83,6 +84,8 @@ namespace QuadaNex
 
             if(_generateCoin)
             {
+                StopAllCoroutines();
+
                 foreach (Transform particle in _collecTransforms)
                 {
                     particle.GetComponent<ParticleSystem>().Clear();
@@ -116,6 +119,7 @@ namespace QuadaNex
 
                     _coinsPool.FreeElement(cry.transform, true);
                 }
+                _crystals.Clear();
             }
         }
 
@@ -167,6 +171,10 @@ namespace QuadaNex
 
                 coin.transform.GetChild(1).GetComponent<BoxCollider>().enabled = true;
                 coin.transform.GetChild(2).GetComponent<BoxCollider>().enabled = true;
+                // A reused crystal's model is back at full scale and colour after its pickup's
+                // shrink and fade.
+                coin.GetChild(0).GetComponent<TweenScale>().ResetToBeginning();
+                coin.GetChild(0).GetComponent<TweenColor>().ResetToBeginning();
 
                 _crystals.Add(coin.gameObject);
 
@@ -195,6 +203,10 @@ namespace QuadaNex
                                 _currentSide = (Random.Range(0f, 100f) > 50f) ? 1 : -1;
                             } while (_currentSide == _oldSide);
                         }
+                    }
+                    else
+                    {
+                        _counterShiftSide = 0;
                     }
 
                     _oldSide = _currentSide;
@@ -253,8 +265,6 @@ namespace QuadaNex
                 ps.Play();
             }
 
-            _coinsPool.FreeElement(_crystals.Find(_crystals => _crystals.gameObject == crystal.gameObject).transform, true);
-
             // Resets the model to its full scale before the shrink and fade tweens run from the
             // start.
             crystal.GetChild(0).localScale = new Vector3(9.709073f, 9.709073f, 9.709073f);
@@ -272,6 +282,8 @@ namespace QuadaNex
             yield return new WaitForSeconds(_lightTweenColor.duration);
 
             yield return new WaitForSeconds(2);
+            // The crystal is pooled once its shrink and fade have played.
+            _coinsPool.FreeElement(_crystals.Find(_crystals => _crystals.gameObject == crystal.gameObject).transform, true);
             ps.Stop();
             ps.Clear();
 

@@ -102,6 +102,8 @@ namespace QuadaNex
 
             _crystallsParent.position = startPosition;
 
+            // Each burst has a list of its own, so a burst started meanwhile does not change it.
+            _crystallsOnField = new List<GUICoin>();
             for (int i = 0; i < count; i++)
             {
                 // Coins come from the shared pool; each must be flagged as collected by Collect,
@@ -113,16 +115,15 @@ namespace QuadaNex
                 _crystallsOnField.Add(_tmpCrystall);
             }
 
-            // _callback is replaced on every call, so starting a second burst before this one
-            // finishes makes the first caller's callback never fire.
-            StartCoroutine(CollectCrystalls());
+            // The burst keeps its own callback and shares, so each caller's callback fires once.
+            StartCoroutine(CollectCrystalls(_crystallsOnField, _callback, _coinsPerCrystall, _endCoinsPerCrystall));
         }
 
         /// <summary>
         /// Timeline: counter pops, fades out, then coins are sent one by one from the highest on
         /// screen down.
         /// </summary>
-        private IEnumerator CollectCrystalls()
+        private IEnumerator CollectCrystalls(List<GUICoin> crystallsOnField, Callback callback, int coinsPerCrystall, int endCoinsPerCrystall)
         {
             _counterTweenScale.ResetToBeginning();
             _counterTweenScale.PlayForward();
@@ -135,34 +136,34 @@ namespace QuadaNex
 
             yield return new WaitForSeconds(_spawnDurationMax);
 
-            _tmpCrystall = null;
+            GUICoin tmpCrystall = null;
             // Balance updates run in parallel with the flight, one payout per coin, so the number
             // of payouts matches the coins spawned.
-            StartCoroutine(AddCoins(_crystallsOnField.Count));
+            StartCoroutine(AddCoins(crystallsOnField.Count, coinsPerCrystall, endCoinsPerCrystall));
 
             // The outer loop only repeats the sweep; each inner pass picks the topmost uncollected
             // coin, so the coins leave in order of height.
-            for (int j = 0; j < _crystallsOnField.Count; j++)
+            for (int j = 0; j < crystallsOnField.Count; j++)
             {
-                foreach (GUICoin coin in _crystallsOnField)
+                foreach (GUICoin coin in crystallsOnField)
                 {
                     if (coin.IsCollect)
                         continue;
 
-                    _tmpCrystall = coin;
-                    foreach (GUICoin coin2 in _crystallsOnField)
+                    tmpCrystall = coin;
+                    foreach (GUICoin coin2 in crystallsOnField)
                     {
                         if (coin2.IsCollect)
                             continue;
 
-                        if (coin2.GetPosition.y > _tmpCrystall.GetPosition.y)
+                        if (coin2.GetPosition.y > tmpCrystall.GetPosition.y)
                         {
-                            _tmpCrystall = coin2;
+                            tmpCrystall = coin2;
                         }
                     }
 
                     yield return new WaitForSeconds(_timerBetweenCollect);
-                    _tmpCrystall.Collect(_crystallsCollector, _spawnDurationMax, _curveCollect);
+                    tmpCrystall.Collect(_crystallsCollector, _spawnDurationMax, _curveCollect);
                 }
             }
 
@@ -170,30 +171,29 @@ namespace QuadaNex
             // before the list is cleared and the panel hidden.
             yield return new WaitForSeconds(_spawnDurationMax + 0.5f);
 
-            // Clearing here lets the next call start from an empty list.
-            _crystallsOnField.Clear();
+            crystallsOnField.Clear();
             _crystallsPanel.localScale = Vector3.zero;
 
-            _callback.Invoke();
+            callback.Invoke();
         }
 
         /// <summary>
         /// Waits for the first coins to reach the collector, then pays one share per coin at the
         /// same pace as they are sent.
         /// </summary>
-        private IEnumerator AddCoins(int count)
+        private IEnumerator AddCoins(int count, int coinsPerCrystall, int endCoinsPerCrystall)
         {
             yield return new WaitForSeconds(_spawnDurationMax);
 
             for (int i = count; i > 0; i--)
             {
                 MonoSingleton<SoundController>.Instance.PlayOneShotClip(2, 7);
-                MonoSingleton<GUIController>.Instance.UpdateCoins(_coinsPerCrystall);
+                MonoSingleton<GUIController>.Instance.UpdateCoins(coinsPerCrystall);
                 yield return new WaitForSeconds(_timerBetweenCollect);
             }
 
             // Remainder from the integer split; zero when value divides evenly.
-            MonoSingleton<GUIController>.Instance.UpdateCoins(_endCoinsPerCrystall);
+            MonoSingleton<GUIController>.Instance.UpdateCoins(endCoinsPerCrystall);
         }
     }
 }

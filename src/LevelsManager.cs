@@ -121,8 +121,8 @@ namespace QuadaNex
                     
                     sceneButton.GetChild(2).GetComponent<UILabel>().text = (i + 1).ToString();
                     
-                    // The saved list must hold at least _amountLevels entries. A shorter stored
-                    // string makes this index go out of range.
+                    // The saved list holds at least _amountLevels entries (parsingOpenLevelList
+                    // pads a shorter stored string).
                     if (openList[i] == 1)
                     {
                         CheckLevelButton(sceneButton);
@@ -195,12 +195,16 @@ namespace QuadaNex
         private List<int> parsingOpenLevelList(string prefsKey, int amountLevels)
         {
             string[] openSkinsString = SavingData.GetStringData(prefsKey, generateEmptySkinsList(amountLevels)).Split(',');
-            // The result has as many entries as the stored string, which can differ from
-            // amountLevels if the level count was changed after saving.
+            // The result has as many entries as the stored string, or amountLevels if more, as
+            // when the level count was raised after saving: the new levels are not completed.
             var openLevels = new List<int>();
             for(int i = 0; i < openSkinsString.Length; i++)
             {
                 openLevels.Add(int.Parse(openSkinsString[i]));
+            }
+            for (int i = openSkinsString.Length; i < amountLevels; i++)
+            {
+                openLevels.Add(0);
             }
             
             return openLevels;

@@ -244,12 +244,19 @@ namespace QuadaNex
             }
         }
 
+        /// <summary>
+        /// After a purchase the badges are checked again, and the shop stays on the open tab.
+        /// </summary>
         public void OpenNewSkin()
         {
             if (!_skinManagers[_currentSkinType].OpenNewSkin())
                 StartCoroutine(NotopenSkin());
             else
+            {
+                int skinType = _currentSkinType;
                 CheckNewSkinAvailable();
+                _currentSkinType = skinType;
+            }
         }
 
         public void OpenSpecialSkin()

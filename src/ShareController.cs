@@ -293,7 +293,7 @@ namespace QuadaNex
 
         public void ChangeTextureData()
         {
-            StartCoroutine(ShareTextureGenerate(false));
+            StartCoroutine(ChangeTextureDataCoroutine(false));
         }
     }
 }

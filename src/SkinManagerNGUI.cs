@@ -434,6 +434,14 @@ namespace QuadaNex
                                 {
                                     _unlockRandomButtonWidget.alpha = 0f;
                                 }
+                                if (_counterButtonWidget != null)
+                                {
+                                    _counterButtonWidget.alpha = 0f;
+                                }
+                                if (_videoRewardButtonWidget != null)
+                                {
+                                    _videoRewardButtonWidget.alpha = 0f;
+                                }
 
                                 _numberOldSkin = _numberCurrentSkin;
                                 return;
@@ -718,7 +726,7 @@ namespace QuadaNex
             {
                 if (_openSkins[i] == 0)
                 {
-                    if (currency >= skinPrices[i])
+                    if (currency >= (_priceForAllSkins > 0 ? _priceForAllSkins : skinPrices[i]))
                     {
                         return true;
                     }
@@ -775,7 +783,7 @@ namespace QuadaNex
             {
                 if (_openSkins[i] == 0)
                 {
-                    if (currency >= skinPrices[i])
+                    if (currency >= (_priceForAllSkins > 0 ? _priceForAllSkins : skinPrices[i]))
                     {
                         return i;
                     }
@@ -867,8 +875,9 @@ namespace QuadaNex
         /// </summary>
         public int getPriceSkin()
         {
-            // Price of the skin last centered while not ignored, not necessarily _currentSkin.
-            return skinPrices[_numberCurrentSkin];
+            // Price of the skin last centered while not ignored, not necessarily _currentSkin. A
+            // common price above zero is every skin's price, as its label shows.
+            return _priceForAllSkins > 0 ? _priceForAllSkins : skinPrices[_numberCurrentSkin];
         }
 
         public bool OpenNewSkin()

@@ -136,8 +136,10 @@ namespace QuadaNex
 
 		public void ShowVideoReward()
 		{
-			// The free first spin is saved as used straight away and rewarded as if the ad had
-			// been watched, so the game state is not captured here.
+			// The game state is captured first, so AfterRewarVideo restores it after the free
+			// spin too. The free first spin is saved as used straight away and rewarded as if the
+			// ad had been watched.
+			_gameStateOnStartingVideoRewarded = GameController.Instance.GameState;
 			if(!_spinnerIsUse)
 			{
 				_spinnerIsUse = true;
@@ -149,7 +151,6 @@ namespace QuadaNex
 
 
 			_spinnerIsUse = true;
-			_gameStateOnStartingVideoRewarded = GameController.Instance.GameState;
 
 			AdsController.Instance.ShowVideoReward(AfterVideoReward);
 		}
@@ -268,7 +269,10 @@ namespace QuadaNex
 		{
 			GUIAnimator.Instance.PlayTweenersGroup("SpinnerAfterRespin");	
 			GameController.Instance.GameState = _gameStateOnStartingVideoRewarded;
-			GUIGameOver.Instance.ReplaceNewSkinButton();
+			// As for the video reward, only the game-over screen's slots change; in the shop the
+			// open tab stays.
+			if(_gameStateOnStartingVideoRewarded == EGameState.SpinnerGameOver)
+				GUIGameOver.Instance.ReplaceNewSkinButton();
 			_gameobjectReEarnButton.SetActive(true);
 
 			_fadeSpinnerSprite.PlayReverse();

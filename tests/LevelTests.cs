@@ -79,13 +79,20 @@ namespace QuadaNex.Tests
         public void OnACrystalLevelTakingACrystalEndsTheRun()
         {
             using var play = new Play(tutorialDone: true);
+            // A save from when the mode had fewer levels.
+            SavingData.SetData("OpenLevels1", "0,1");
+            play.Start();
             PlayLevel(play, "Level_1_00");
             play.Steer(30f, Play.NextCrystal);
             Assert.Equal(EGameState.GameOver, play.State);
             Assert.Equal(0, SavingData.GetData("Coins"));
-            play.Wait(2f);
+            play.Wait(3f);
             Assert.True(Play.Seen("LevelsCloseButton"));
             Assert.Equal(0f, Check("Level_1_00"));
+            Assert.Equal(1f, Check("Level_1_01"));
+            Assert.Equal(0f, Check("Level_1_04"));
+            // The crystal's effect, freed by the game over, stays in its pool.
+            Assert.Equal(1, GameObject.Find("Pool CrystalCollectParticles").transform.childCount);
         }
     }
 }

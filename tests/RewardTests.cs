@@ -73,6 +73,10 @@ namespace QuadaNex.Tests
         public void TheSpinnerWheelPaysTheSectorItStopsOn()
         {
             using var play = new Play(tutorialDone: true);
+            // The first spin is free, with coins that any prize makes enough for a common skin.
+            SavingData.SetData("SpinnerIsUse", 0);
+            play.Start();
+            play.Run("AddCrystalls 90");
             var pointer = GameObject.Find("SpinnerPointer").transform;
             play.Click("ShopButton", 2f);
             play.Click("ToggleSkins1", 1f);
@@ -85,11 +89,13 @@ namespace QuadaNex.Tests
             int prize = int.Parse(Text("SpinnerPrize"));
             float z = pointer.rotation.eulerAngles.z;
             Assert.Equal(Text($"SectorPrice{11 - (int)z / 30}"), prize.ToString());
-            Assert.Equal(prize, SavingData.GetData("Coins"));
+            Assert.Equal(prize + 90, SavingData.GetData("Coins"));
             Assert.True(Play.Seen("SpinnerPrize"));
             Assert.True(Play.Seen("SpinnerReEarn"));
+            Assert.Equal(EGameState.SpinnerMenu, play.State);
             play.Click("SpinnerCloseButton");
             Assert.Equal(EGameState.Shop, play.State);
+            Assert.Equal("SkinsRare", MainSkinManager.Instance.GetCurrentSkinManager().name);
         }
 
         [Fact]
@@ -106,6 +112,9 @@ namespace QuadaNex.Tests
             play.StartRun();
             play.Steer(2f);
             play.EndRun();
+            // The picture was taken with the record's share overlay.
+            Assert.True(Play.Seen("ShareHiScore"));
+            Assert.False(Play.Seen("SharePlainScore"));
             Round(play);
             Assert.Equal("ShareEarnBig", Slot(0));
             Assert.Equal("+40", Text("ShareEarnPrice"));
@@ -118,8 +127,10 @@ namespace QuadaNex.Tests
             Assert.False(Play.Seen("ShareCloseButton"));
             play.Click("ShareRewardClaim", 1f);
             Assert.Equal("", Slot(0));
-            play.Wait(5f);
-            Assert.Equal(40, SavingData.GetData("Coins"));
+            // The gift taken while the share's coins fly pays in a burst of its own.
+            play.Wait(0.6f);
+            play.Click("PresentBig", 6f);
+            Assert.Equal(90, SavingData.GetData("Coins"));
             Assert.Equal("+35", Text("ShareEarnPrice"));
         }
     }

@@ -55,6 +55,15 @@ namespace QuadaNex.Tests
             Assert.Equal("CommonBody4(Clone)", Body());
             play.Start();
             Assert.Equal("CommonBody4(Clone)", Body());
+
+            // A skin bought on one tab while another still has a new skin is the one worn.
+            play.Run("AddCrystalls 300");
+            play.Click("ShopButton", 2f);
+            play.Click("ToggleSkins1", 1.5f);
+            play.SwipeTo(4);
+            play.Click("SkinUnlockRare", 1f);
+            play.Click("SkinPlayRare", 1.5f);
+            Assert.Equal("RareBody4(Clone)", Body());
         }
 
         [Fact]

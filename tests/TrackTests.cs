@@ -92,9 +92,13 @@ namespace QuadaNex.Tests
             play.StartRun();
             // Every effect seen on the screen.
             var effects = new HashSet<GameObject>();
+            // A crystal ahead shrunk by an earlier pickup's tween.
+            bool shrunk = false;
             Func<int, Func<bool>> coinsReach = coins => () =>
             {
                 effects.UnionWith(Play.All("CrystalEffect(Clone)"));
+                float z = PlayerController.Instance.transform.position.z + 1f;
+                shrunk |= Play.All("CrystalModel").Any(m => m.transform.position.z > z && m.transform.localScale.x < 9f);
                 return SavingData.GetData("Coins") >= coins;
             };
             play.Steer(40f, Play.NextCrystal, coinsReach(1));
@@ -106,6 +110,9 @@ namespace QuadaNex.Tests
             int made = effects.Count;
             play.Steer(40f, Play.NextCrystal, coinsReach(SavingData.GetData("Coins") + 1));
             Assert.Equal(made, effects.Count);
+            // Crystals used again further on are whole.
+            play.Steer(10f, Play.NextCrystal, () => coinsReach(0)() && shrunk);
+            Assert.False(shrunk);
 
             // The next run's track has its crystals again.
             play.EndRun();
