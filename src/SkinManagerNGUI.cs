@@ -726,7 +726,7 @@ namespace QuadaNex
             {
                 if (_openSkins[i] == 0)
                 {
-                    if (currency >= (_priceForAllSkins > 0 ? _priceForAllSkins : skinPrices[i]))
+                    if (currency >= getPriceSkin(i))
                     {
                         return true;
                     }
@@ -783,7 +783,7 @@ namespace QuadaNex
             {
                 if (_openSkins[i] == 0)
                 {
-                    if (currency >= (_priceForAllSkins > 0 ? _priceForAllSkins : skinPrices[i]))
+                    if (currency >= getPriceSkin(i))
                     {
                         return i;
                     }
@@ -875,9 +875,16 @@ namespace QuadaNex
         /// </summary>
         public int getPriceSkin()
         {
-            // Price of the skin last centered while not ignored, not necessarily _currentSkin. A
-            // common price above zero is every skin's price, as its label shows.
-            return _priceForAllSkins > 0 ? _priceForAllSkins : skinPrices[_numberCurrentSkin];
+            // Price of the skin last centered while not ignored, not necessarily _currentSkin.
+            return getPriceSkin(_numberCurrentSkin);
+        }
+
+        /// <summary>
+        /// A common price above zero is every skin's price, as its label shows.
+        /// </summary>
+        private int getPriceSkin(int number)
+        {
+            return _priceForAllSkins > 0 ? _priceForAllSkins : skinPrices[number];
         }
 
         public bool OpenNewSkin()
