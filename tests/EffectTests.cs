@@ -6,7 +6,7 @@ using Xunit;
 namespace QuadaNex.Tests
 {
     /// <summary>
-    /// Job 16, the screen fit, and job 18, the screen effects.
+    /// The screen fit and the screen effects.
     /// </summary>
     public class EffectTests
     {

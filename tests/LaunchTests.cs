@@ -8,7 +8,7 @@ using Xunit;
 namespace QuadaNex.Tests
 {
     /// <summary>
-    /// Job 1, the launch, and job 15, the debug console; the saves they rest on.
+    /// The launch and the debug console; the saves they rest on.
     /// </summary>
     public class LaunchTests
     {

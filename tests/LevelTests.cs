@@ -5,7 +5,7 @@ using Xunit;
 namespace QuadaNex.Tests
 {
     /// <summary>
-    /// Job 10, the special levels: the list, a level played to its end, its reward and its mark.
+    /// The special levels: the list, a level played to its end, its reward and its mark.
     /// </summary>
     public class LevelTests
     {

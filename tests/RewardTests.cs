@@ -7,7 +7,7 @@ using Xunit;
 namespace QuadaNex.Tests
 {
     /// <summary>
-    /// Job 12, the rewards and the coin burst that pays them, and job 13, sharing.
+    /// The rewards and the coin burst that pays them, and sharing.
     /// </summary>
     public class RewardTests
     {

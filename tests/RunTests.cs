@@ -6,7 +6,7 @@ using Xunit;
 namespace QuadaNex.Tests
 {
     /// <summary>
-    /// Job 2, the endless run, and the rules it rests on.
+    /// The endless run, and the rules it rests on.
     /// </summary>
     public class RunTests
     {

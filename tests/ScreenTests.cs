@@ -7,8 +7,8 @@ using Xunit;
 namespace QuadaNex.Tests
 {
     /// <summary>
-    /// The screens around a run: pause (job 7), continue for a video (job 8), the game-over
-    /// screen (job 9) and the back key (job 17).
+    /// The screens around a run: pause, continue for a video, the game-over screen and the back
+    /// key.
     /// </summary>
     public class ScreenTests
     {

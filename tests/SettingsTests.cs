@@ -6,7 +6,7 @@ using Xunit;
 namespace QuadaNex.Tests
 {
     /// <summary>
-    /// Job 14, the settings: haptics, the no-ads purchase, the leaderboard, other games and
+    /// The settings: haptics, the no-ads purchase, the leaderboard, other games and
     /// social links; and the rate prompt's stars that stand there.
     /// </summary>
     public class SettingsTests

@@ -5,7 +5,7 @@ using Xunit;
 namespace QuadaNex.Tests
 {
     /// <summary>
-    /// Job 11, the skin shop.
+    /// The skin shop.
     /// </summary>
     public class ShopTests
     {

@@ -10,8 +10,8 @@ using Object = UnityEngine.Object;
 namespace QuadaNex.Tests
 {
     /// <summary>
-    /// What the track holds: rings (job 3), crystals (job 4), the ghost (job 5) and the
-    /// tutorial before the first ring (job 6).
+    /// What the track holds: rings, crystals, the ghost and the tutorial before the first
+    /// ring.
     /// </summary>
     public class TrackTests
     {
