@@ -58,13 +58,13 @@ namespace QuadaNex
 
         private void Start()
         {
-            _coinsPool = PoolCollection.GetPool(2);
+            _coinsPool = PoolCollection.GetPool(EPools.Crystal);
             _crystals = new List<GameObject>();
             _collecTransforms = new List<Transform>();
             _brokenTransforms = new List<Transform>();
 
-            _collectCrystalParticlesPool = PoolCollection.GetPool(3);
-            _brokenCrystalParticlesPool = PoolCollection.GetPool(4);
+            _collectCrystalParticlesPool = PoolCollection.GetPool(EPools.CrystalCollectParticles);
+            _brokenCrystalParticlesPool = PoolCollection.GetPool(EPools.CrystalBrokenParticles);
 
             // The first chain is rolled here; later chains are rolled in SpawnCoin and ResetWorld.
             _currentChain = Random.Range(_chainCoinsLenghtMin, _chainCoinsLenghtMax);

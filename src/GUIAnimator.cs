@@ -50,7 +50,7 @@ namespace QuadaNex {
 		IEnumerator PlayOneShoot(float delay, int numberClip) {
 			yield return new WaitForSeconds(delay);
 			// Always plays on audio source 0.
-			SoundController.Instance.PlayOneShotClip(0, numberClip); 
+			SoundController.Instance.PlayOneShotClip(SoundController.EAudioChanel.Sounds, numberClip); 
 		}
 			
         /// <summary>

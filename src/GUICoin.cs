@@ -72,7 +72,7 @@ namespace QuadaNex
 
         public void Despawn()
         {
-            PoolCollection.GetPool(6).FreeElement(_transform, true);
+            PoolCollection.GetPool(EPools.GUICoin).FreeElement(_transform, true);
         }
     }
 }

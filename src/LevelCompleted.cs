@@ -35,7 +35,7 @@ namespace QuadaNex
             _cupGameObject.SetActive(true);
 
             _guiAnimator.PlayTweenersGroup("LevelCompletedShow");
-            MonoSingleton<SoundController>.Instance.PlayOneShotClip(0, 22);
+            MonoSingleton<SoundController>.Instance.PlayOneShotClip(SoundController.EAudioChanel.Sounds, 22);
 
             yield return new WaitForSeconds(0.2f);
 

@@ -109,7 +109,7 @@ namespace QuadaNex
                 {
                     // Buttons come from pool 7. The child order this method relies on is: 0
                     // background sprite, 1 check sprite, 2 number label.
-                    sceneButton = PoolCollection.GetPool(7).GetElement()._transform;
+                    sceneButton = PoolCollection.GetPool(EPools.LevelButton).GetElement()._transform;
                     // The name carries the enum value and a two-digit index. For example, type 2
                     // with index 4 gives "Level_2_04".
                     sceneButton.name = string.Format("Level_{0}_{1:00}", (int) l._levelType, i);
@@ -148,25 +148,25 @@ namespace QuadaNex
             {
                 case 1:
                     _takeCrystalsOpenLevels[numberLevel] = 1;
-                    SavingData.SetData("OpenLevels1", getFormattingOpenSkins(_takeCrystalsOpenLevels));
+                    SavingData.SetData("OpenLevels1", getFormattingOpenLevels(_takeCrystalsOpenLevels));
                     CheckLevelButton(_takeCrystalsButtons[numberLevel]);
                     break;
                 
                 case 2:
                     _brokenRingsOpenLevels[numberLevel] = 1;
-                    SavingData.SetData("OpenLevels2", getFormattingOpenSkins(_brokenRingsOpenLevels));
+                    SavingData.SetData("OpenLevels2", getFormattingOpenLevels(_brokenRingsOpenLevels));
                     CheckLevelButton(_brokenRingsButtons[numberLevel]);
                     break;
                 
                 case 3:
                     _perfectGameOpenLevels[numberLevel] = 1;
-                    SavingData.SetData("OpenLevels3", getFormattingOpenSkins(_perfectGameOpenLevels));
+                    SavingData.SetData("OpenLevels3", getFormattingOpenLevels(_perfectGameOpenLevels));
                     CheckLevelButton(_perfectGameButtons[numberLevel]);
                     break;
                 
                 case 4:
                     _highSpeedOpenLevels[numberLevel] = 1;
-                    SavingData.SetData("OpenLevels4", getFormattingOpenSkins(_highSpeedOpenLevels));
+                    SavingData.SetData("OpenLevels4", getFormattingOpenLevels(_highSpeedOpenLevels));
                     CheckLevelButton(_highSpeedButtons[numberLevel]);
                     break;
             }
@@ -176,7 +176,7 @@ namespace QuadaNex
         /// Builds the default saved value of all zeros, one per level. For example, 3 gives
         /// "0,0,0". An input of 0 or less still yields "0", which is one entry.
         /// </summary>
-        private string generateEmptySkinsList(int amountLevels)
+        private string generateEmptyLevelsList(int amountLevels)
         {
             string result = "0";
             for (int i = 1; i < amountLevels; i++)
@@ -194,15 +194,15 @@ namespace QuadaNex
         /// </summary>
         private List<int> parsingOpenLevelList(string prefsKey, int amountLevels)
         {
-            string[] openSkinsString = SavingData.GetStringData(prefsKey, generateEmptySkinsList(amountLevels)).Split(',');
+            string[] openLevelsString = SavingData.GetStringData(prefsKey, generateEmptyLevelsList(amountLevels)).Split(',');
             // The result has as many entries as the stored string, or amountLevels if more, as
             // when the level count was raised after saving: the new levels are not completed.
             var openLevels = new List<int>();
-            for(int i = 0; i < openSkinsString.Length; i++)
+            for(int i = 0; i < openLevelsString.Length; i++)
             {
-                openLevels.Add(int.Parse(openSkinsString[i]));
+                openLevels.Add(int.Parse(openLevelsString[i]));
             }
-            for (int i = openSkinsString.Length; i < amountLevels; i++)
+            for (int i = openLevelsString.Length; i < amountLevels; i++)
             {
                 openLevels.Add(0);
             }
@@ -213,7 +213,7 @@ namespace QuadaNex
         /// <summary>
         /// Serializes the list back into the comma-separated form that parsingOpenLevelList reads.
         /// </summary>
-        private string getFormattingOpenSkins(List<int> openLevels)
+        private string getFormattingOpenLevels(List<int> openLevels)
         {
             string result = openLevels[0].ToString();
             for (int i = 1; i < openLevels.Count; i++)

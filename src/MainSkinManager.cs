@@ -280,13 +280,13 @@ namespace QuadaNex
         /// </summary>
         private IEnumerator NotopenSkin()
         {
-            MonoSingleton<SoundController>.Instance.PlayOneShotClip(0, 23);
+            MonoSingleton<SoundController>.Instance.PlayOneShotClip(SoundController.EAudioChanel.Sounds, 23);
             _crystalsTweenPosition.tweenFactor = 0;
             _crystalsTweenPosition.PlayForward();
 
             yield return new WaitForSeconds(1f);
 
-            MonoSingleton<SoundController>.Instance.PlayOneShotClip(0, 24);
+            MonoSingleton<SoundController>.Instance.PlayOneShotClip(SoundController.EAudioChanel.Sounds, 24);
             _freeCoinsTweenScale.delay = 0;
             _freeCoinsTweenScale.tweenFactor = 0;
             _freeCoinsTweenScale.PlayForward();

@@ -44,7 +44,7 @@ namespace QuadaNex
 					// so the parent is passed on.
 					case "RingBroken":
 						_ringsManager.HideRing(sender.transform.parent.gameObject, false);
-						MonoSingleton<SoundController>.Instance.PlayOneShotClip(0, 1);
+						MonoSingleton<SoundController>.Instance.PlayOneShotClip(SoundController.EAudioChanel.Sounds, 1);
 						_playerController.OnBrokenRing();
 						break;
 					case "RingCollect":

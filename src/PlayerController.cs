@@ -628,7 +628,7 @@ namespace QuadaNex
             {
                 var r = _random.NextDouble();
                 
-                if (r <= (double) _probabilitySpawnGhos)
+                if (r <= _probabilitySpawnGhos)
                 {
                     _ghostInGame = true;
                     _speedPlayerForSpawnGhostCurrent = UnityEngine.Random.Range(_speedPlayerForSpawnGhostMin, _speedPlayerForSpawnGhostMax);

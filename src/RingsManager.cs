@@ -116,7 +116,7 @@ namespace QuadaNex
             // Only the endless mode keeps records.
             MonoSingleton<GUIController>.Instance.AddScore(score, _levelType == ELevelType.Simple);
             MonoSingleton<GUIController>.Instance.UpdateMultiplier(score);
-            MonoSingleton<SoundController>.Instance.PlayOneShotClip(0, _soundRingCollect);
+            MonoSingleton<SoundController>.Instance.PlayOneShotClip(SoundController.EAudioChanel.Sounds, _soundRingCollect);
 
             HideRing(ring, true);
 

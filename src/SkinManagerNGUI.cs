@@ -389,7 +389,7 @@ namespace QuadaNex
                 {
                     if (_soundCenterOnChild)
                     {
-                        MonoSingleton<SoundController>.Instance.PlayOneShotClip(0, 4);
+                        MonoSingleton<SoundController>.Instance.PlayOneShotClip(SoundController.EAudioChanel.Sounds, 4);
                     }
                     // An inactive lock overlay (child 0) means the skin is owned: show Play and
                     // make it the current skin.
@@ -692,8 +692,7 @@ namespace QuadaNex
 
         public bool CheckNewSkinAfterAddGold()
         {
-            var returnState = CheckNewSkin(false, false);
-            return returnState;
+            return CheckNewSkin(false, false);
         }
         
         #region CheckForNewSkin
