@@ -13,11 +13,7 @@ namespace QuadaNex
 
         public static Pool GetPool(EPools pool)
         {
-            return GetPool((int)pool);
-        }
-
-        public static Pool GetPool(int number)
-        {
+            int number = (int)pool;
             var collection = Instance;
             if (collection._pools == null)
             {
@@ -26,7 +22,7 @@ namespace QuadaNex
 
             if (collection._pools[number] == null)
             {
-                var parent = new GameObject("Pool " + (EPools)number).transform;
+                var parent = new GameObject("Pool " + pool).transform;
                 parent.parent = collection.transform;
                 collection._pools[number] = new Pool(collection._prefabs[number], parent);
             }
